@@ -1,0 +1,8 @@
+using UnityEngine;
+
+[System.Serializable]
+public class LevelData
+{
+    public int id;
+    public int diamonds;
+}

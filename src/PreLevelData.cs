@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+[System.Serializable]
+public class PreLevelData
+{
+    public int id;
+    public List<LevelData> levels;
+}
