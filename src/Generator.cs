@@ -310,12 +310,55 @@ public class Generator : MonoBehaviour
         cells.Clear();
     }
 
+    /// <summary>
+    /// Ground under every slot the walks used or entered, alternating light and dark; an edge piece
+    /// under each wall, edgeOffset lower.
+    /// </summary>
     private void BuildGround()
     {
+        for (int y = 0; y < map.GetLength(1); y++)
+        {
+            for (int x = 0; x < map.GetLength(0); x++)
+            {
+                if (map[x, y].used || cells.Contains(map[x, y]))
+                    Build((x + y) % 2 == 0 ? lightGround : darkGround, x, y, 0f);
+                if (map[x, y].type == CellType.Wall)
+                    Build(NeedInConnectWall(x, y, map) ? connectEdgeGround : edgeGround, x, y, -edgeOffset);
+            }
+        }
     }
 
+    /// <summary>
+    /// A wall on every Wall slot, and the end point on the last point of the longest path.
+    /// </summary>
     private void BuildMap()
     {
+        for (int y = 0; y < map.GetLength(1); y++)
+        {
+            for (int x = 0; x < map.GetLength(0); x++)
+            {
+                if (map[x, y].type == CellType.Wall)
+                    Build(NeedInConnectWall(x, y, map) ? connectWall : wall, x, y, 0f);
+            }
+        }
+
+        // The same choice as in Generate: the first of several equally long paths.
+        Vector3[] longestPath = paths[0];
+        foreach (var path in paths)
+            if (path.Length > longestPath.Length)
+                longestPath = path;
+
+        var end = longestPath[longestPath.Length - 1];
+        int endX = Mathf.RoundToInt(end.x / cellSizeX);
+        int endY = Mathf.RoundToInt(end.z / cellSizeY);
+        map[endX, endY].type = CellType.EndPoint;
+        Build(endPoint, endX, endY, 0f);
+    }
+
+    private void Build(GameObject prefab, int x, int y, float height)
+    {
+        var built = Instantiate(prefab, root);
+        built.transform.localPosition = new Vector3(x * cellSizeX, height, y * cellSizeY);
     }
 
     /// <summary>

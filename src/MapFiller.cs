@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using EasyButtons;
 
@@ -51,9 +52,65 @@ public class MapFiller : MonoBehaviour
 
     }
 
+    /// <summary>
+    /// Places coins, diamonds, spikes and monsters, each with its probability, on the rooms the
+    /// walks entered, one item a room and never on the start.
+    /// </summary>
     [Button()]
     public void Generate()
     {
+        Clean();
+        generator = GetComponent<Generator>();
+
+        // Made like the generator's root, so the items sit on the same grid.
+        root = new GameObject("MapFillerRoot").transform;
+        root.SetParent(generator.transform, false);
+        root.localPosition = new Vector3(0, -3f, 0);
+
+        var rooms = new List<Cell>();
+        foreach (var cell in generator.cells)
+        {
+            if ((cell.x != generator.startX || cell.y != generator.startY) && !rooms.Contains(cell))
+                rooms.Add(cell);
+        }
+
+        for (int i = 0; i < coinsCount && rooms.Count > 0; i++)
+            if (Random.value < coinPropability)
+                Build(coin, TakeRoom(rooms));
+        for (int i = 0; i < diamondsCount && rooms.Count > 0; i++)
+            if (Random.value < diamondPropability)
+                Build(diamond, TakeRoom(rooms));
+        for (int i = 0; i < spikesCount && rooms.Count > 0; i++)
+            if (Random.value < spikePropability)
+                Build(spike, TakeRoom(rooms));
+        for (int i = 0; i < monstersCount && rooms.Count > 0; i++)
+        {
+            if (Random.value < monsterPropability)
+            {
+                var room = TakeRoom(rooms);
+                BuildMoster(room.x, room.y, generator.map, room.lastSide);
+            }
+        }
+    }
+
+    /// <summary>
+    /// Removes and returns a room, favouring the first entered when useNormalRandom is set.
+    /// </summary>
+    private Cell TakeRoom(List<Cell> rooms)
+    {
+        int index = useNormalRandom ?
+            AdvancedRandom.HalfNormalRandom(0, rooms.Count) :
+            Random.Range(0, rooms.Count);
+        var room = rooms[index];
+        rooms.RemoveAt(index);
+        return room;
+    }
+
+    private GameObject Build(GameObject prefab, Cell cell)
+    {
+        var built = Instantiate(prefab, root);
+        built.transform.localPosition = new Vector3(cell.x * generator.sizeX, 0f, cell.y * generator.sizeY);
+        return built;
     }
 
     [Button()]
@@ -68,7 +125,14 @@ public class MapFiller : MonoBehaviour
                 DestroyImmediate(root.gameObject);
     }
 
+    /// <summary>
+    /// The monster flies from its room by point, the offset to the slot where a slide towards side
+    /// stops.
+    /// </summary>
     private void BuildMoster(int x, int y, Cell[,] map, Side side)
     {
+        var last = MapUtils.GetLastCellOnSide(x, y, map, side);
+        Build(monster, map[x, y]).GetComponent<Monster>().point =
+            new Vector3((last.x - x) * generator.sizeX, 0f, (last.y - y) * generator.sizeY);
     }
 }

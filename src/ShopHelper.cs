@@ -200,7 +200,7 @@ public class ShopHelper : MonoBehaviour
 
             GameManager.Instance.Save();
 
-            DialogSingleton<ChestDialog>.Instance.Show(skinViewData);
+            DialogSingleton<ChestDialog>.Instance.Show(skinViewData, true);
 
             Messenger.Invoke("OnUIUpdated");
         }

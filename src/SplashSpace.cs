@@ -6,7 +6,7 @@ public class SplashSpace : MonoBehaviour
 {
     [SerializeField] Image splash;
 
-    public void FadeOut(float delay, float fadeTime)
+    public void FadeOut(float delay = 0f, float fadeTime = 0.25f)
     {
         // Activated first so the fade is visible; FadeOut deactivates the object when done, FadeIn
         // leaves it active.
@@ -20,7 +20,7 @@ public class SplashSpace : MonoBehaviour
             ).AppendCallback(() => gameObject.SetActive(false));
     }
 
-    public void FadeIn(float delay, float fadeTime)
+    public void FadeIn(float delay = 0f, float fadeTime = 0.25f)
     {
         gameObject.SetActive(true);
         DOTween.Sequence()

@@ -1,0 +1,124 @@
+// The host's part: starts the game on the engine stand-in, runs its frames, takes the player's
+// input as typed commands (one a line) and prints what the screen shows after each.
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+public static class Program
+{
+    public const float FrameTime = 1f / 60f;
+
+    public static void Main(string[] args)
+    {
+        EngineHost.PersistentDataPath = Path.GetFullPath(args.Length > 0 ? args[0] : "save");
+        Directory.CreateDirectory(EngineHost.PersistentDataPath);
+        Scenes.Install();
+        Scenes.Load("Levels");
+        Console.WriteLine(Screen());
+        string line;
+        while (!EngineHost.QuitRequested && (line = Console.ReadLine()) != null && line.Trim() != "quit")
+        {
+            if (line.Trim().Length == 0) continue;
+            Console.WriteLine(Run(line.Trim()) ?? Screen());
+        }
+    }
+
+    /// <summary>Runs one command; an error text when it can't be done.</summary>
+    public static string Run(string command)
+    {
+        var words = command.Split(' ', 2);
+        var argument = words.Length > 1 ? words[1] : "";
+        switch (words[0])
+        {
+            case "left": case "right": case "up": case "down":
+                return Swipe(words[0]);
+            case "tap":
+                return Tap(argument);
+            case "wait":
+                Wait(float.Parse(argument, System.Globalization.CultureInfo.InvariantCulture));
+                return null;
+            default:
+                return "unknown command: " + command;
+        }
+    }
+
+    public static void Wait(float seconds)
+    {
+        for (float t = 0; t < seconds && !EngineHost.QuitRequested; t += FrameTime) EngineHost.Frame(FrameTime);
+    }
+
+    /// <summary>A drag through the swipe detector's handlers, then frames until the player
+    /// rests (a quarter second without moving).</summary>
+    public static string Swipe(string direction)
+    {
+        var detector = UnityEngine.Object.FindObjectOfType<SwipeDetector>();
+        if (detector == null) return "nothing takes swipes here";
+        var start = new Vector2(EngineHost.ScreenWidth / 2f, EngineHost.ScreenHeight / 2f);
+        var move = direction == "left" ? new Vector2(-300, 0) : direction == "right" ? new Vector2(300, 0) :
+                   direction == "up" ? new Vector2(0, 300) : new Vector2(0, -300);
+        detector.OnBeginDrag(new PointerEventData { position = start });
+        detector.OnDrag(new PointerEventData { position = start + move });
+        var player = UnityEngine.Object.FindObjectOfType<PlayerController>();
+        int still = 0;
+        for (int i = 0; i < 600 && still < 15 && player != null; i++)
+        {
+            var before = player.transform.position;
+            EngineHost.Frame(FrameTime);
+            still = player != null && player.transform.position == before ? still + 1 : 0;
+        }
+        return null;
+    }
+
+    /// <summary>Clicks the first active button named so or showing that text, then runs a
+    /// second of frames.</summary>
+    public static string Tap(string name)
+    {
+        var button = UnityEngine.Object.FindObjectsOfType<Button>().FirstOrDefault(b => b.interactable &&
+            (b.name == name || b.transform.Cast<Transform>().Any(c => c.gameObject.activeSelf && c.GetComponent<Text>() is Text t && t.enabled && t.text == name)));
+        if (button == null) return "no button " + name;
+        button.onClick.Invoke();
+        Wait(1f);
+        return null;
+    }
+
+    /// <summary>The active scene, then the texts and pictures on screen, a button's on one line in
+    /// brackets.</summary>
+    public static string Screen()
+    {
+        var screen = new System.Text.StringBuilder("== " + SceneManager.GetActiveScene().name + "\n");
+        foreach (var canvas in UnityEngine.Object.FindObjectsOfType<Canvas>()) Describe(canvas.transform, screen);
+        return screen.ToString().TrimEnd();
+    }
+
+    static void Describe(Transform t, System.Text.StringBuilder screen)
+    {
+        if (!t.gameObject.activeSelf || t.localScale.x == 0) return;
+        if (t.GetComponent<Button>() != null)
+        {
+            var tokens = t.GetComponentsInSubtree().ToList();
+            if (tokens.Count > 0) screen.Append("[ " + string.Join(" ", tokens) + " ]\n");
+            return;
+        }
+        var own = Tokens(t).ToList();
+        if (own.Count > 0) screen.Append(string.Join(" ", own) + "\n");
+        foreach (Transform child in t) Describe(child, screen);
+    }
+
+    static System.Collections.Generic.IEnumerable<string> GetComponentsInSubtree(this Transform t)
+    {
+        if (!t.gameObject.activeSelf || t.localScale.x == 0) yield break;
+        foreach (var token in Tokens(t)) yield return token;
+        foreach (Transform child in t)
+            foreach (var token in child.GetComponentsInSubtree()) yield return token;
+    }
+
+    static System.Collections.Generic.IEnumerable<string> Tokens(Transform t)
+    {
+        if (t.GetComponent<Text>() is Text text && text.enabled && text.text.Length > 0) yield return text.text;
+        if (t.GetComponent<Image>() is Image image && image.enabled && image.sprite != null) yield return image.sprite.name;
+    }
+}

@@ -1,0 +1,36 @@
+using UnityEngine;
+
+/// <summary>
+/// Sits on the main camera and keeps the offset from the player that it starts with, while its
+/// type is on.
+/// </summary>
+public class CameraFollower : MonoBehaviour
+{
+    [SerializeField]
+    private Transform target;
+    [SerializeField]
+    private bool usingType = true;
+
+    private Vector3 offset;
+
+    /// <summary>
+    /// Without a target set, follows the player found in the scene.
+    /// </summary>
+    void Start()
+    {
+        if (target == null)
+            target = FindObjectOfType<PlayerController>().transform;
+        offset = transform.position - target.position;
+    }
+
+    void LateUpdate()
+    {
+        if (usingType)
+            transform.position = target.position + offset;
+    }
+
+    public void SetUsingType(bool type)
+    {
+        usingType = type;
+    }
+}
