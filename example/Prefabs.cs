@@ -87,6 +87,33 @@ public static class Prefabs
         return root;
     }
 
+    public static GameObject Diamond()
+    {
+        var go = Scenes.Item("Diamond", "OnDiamondCollected");
+        go.GetComponent<ColliderInvoker>().sendTransform = true;
+        go.AddComponent<Diamond>().Set("rotationTime", 2f).Set("offsetFlying", true).Set("offsetFlyingY", 0.2f).Set("offsetFlyingTime", 0.5f)
+            .Set("collectionParticle", go.Child("Particles").AddComponent<ParticleSystem>()).Set("sound", go.AddComponent<AudioSource>());
+        return go;
+    }
+
+    /// <summary>Spikes that rise and fall; the scene switches their collider with them.</summary>
+    public static GameObject Spike()
+    {
+        var go = Scenes.Item("Spike", "OnEnemyCollided");
+        var spike = go.AddComponent<Spike>();
+        spike.spikes = go.Child("Spikes").transform;
+        SwitchCollider((UnityEngine.Events.UnityEvent)spike.Get("onEnabled"), go.GetComponent<Collider>(), true);
+        SwitchCollider((UnityEngine.Events.UnityEvent)spike.Get("onDisabled"), go.GetComponent<Collider>(), false);
+        return go;
+    }
+
+    public static GameObject Monster()
+    {
+        var go = Scenes.Item("Monster", "OnEnemyCollided");
+        go.AddComponent<Monster>().Set("speed", 2f);
+        return go;
+    }
+
     static Transform Diamond(GameObject parent, string name)
     {
         var image = parent.UI(name).AddComponent<Image>();

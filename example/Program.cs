@@ -91,8 +91,43 @@ public static class Program
     {
         var screen = new System.Text.StringBuilder("== " + SceneManager.GetActiveScene().name + "\n");
         foreach (var canvas in UnityEngine.Object.FindObjectsOfType<Canvas>()) Describe(canvas.transform, screen);
+        var generator = UnityEngine.Object.FindObjectOfType<Generator>();
+        if (generator != null && generator.map != null) screen.Append(Maze(generator));
         return screen.ToString().TrimEnd();
     }
+
+    /// <summary>The maze seen from above, north up: # wall, . ground, P player, D diamond, c coin,
+    /// ^ raised spike, v lowered spike, M monster, E end point.</summary>
+    public static string Maze(Generator generator)
+    {
+        int width = generator.map.GetLength(0), height = generator.map.GetLength(1);
+        var grid = new char[width, height];
+        var origin = generator.transform.position;
+        void Mark(Vector3 position, char mark)
+        {
+            int x = Mathf.RoundToInt((position.x - origin.x) / generator.sizeX), y = Mathf.RoundToInt((position.z - origin.z) / generator.sizeY);
+            if (x >= 0 && y >= 0 && x < width && y < height && Rank(mark) > Rank(grid[x, y])) grid[x, y] = mark;
+        }
+        foreach (var c in UnityEngine.Object.FindObjectsOfType<Collider>().Where(c => c.enabled || c.GetComponent<Spike>() != null))
+        {
+            var invoker = c.GetComponent<ColliderInvoker>();
+            var mark = c.gameObject.layer == Editor.WallLayer ? '#' : c.gameObject.layer == Editor.GroundLayer ? '.' :
+                c.GetComponent<PlayerController>() != null ? 'P' : c.GetComponent<Monster>() != null ? 'M' :
+                c.GetComponent<Spike>() != null ? (c.enabled ? '^' : 'v') : invoker == null ? ' ' :
+                invoker.messengerEvent == "OnDiamondCollected" ? 'D' : invoker.messengerEvent == "OnCoinCollected" ? 'c' :
+                invoker.messengerEvent == "OnGameEnded" ? 'E' : ' ';
+            Mark(c.transform.position, mark);
+        }
+        var rows = new System.Text.StringBuilder();
+        for (int y = height - 1; y >= 0; y--)
+        {
+            for (int x = 0; x < width; x++) rows.Append(grid[x, y] == '\0' ? ' ' : grid[x, y]);
+            rows.Append('\n');
+        }
+        return rows.ToString();
+    }
+
+    static int Rank(char mark) => " .#EcvD^MP".IndexOf(mark == '\0' ? ' ' : mark);
 
     static void Describe(Transform t, System.Text.StringBuilder screen)
     {

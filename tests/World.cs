@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -21,6 +22,8 @@ public abstract class World
         var manager = Object.FindObjectOfType<GameManager>();
         if (manager != null) Object.DestroyImmediate(manager.gameObject);
         Time.timeScale = 1;
+        foreach (var shown in Object.FindObjectsOfType<MonoBehaviour>().Where(b => b.GetType().BaseType.Name.StartsWith("DialogSingleton")))
+            shown.GetType().GetMethod("HideImmediately").Invoke(shown, null);
         Scenes.Load("Empty");
     }
 
