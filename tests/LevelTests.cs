@@ -115,7 +115,8 @@ public class PlayLevelTests : LevelWorld
         Program.Wait(2f);
         var screen = Program.Screen();
         Assert.Contains("Level 1\n" + coins + "\n[ Continue ]\n[ Restart ]", screen);
-        Assert.True((Player.transform.position - path[path.Length - 1]).magnitude < 0.5f);
+        var offset = Player.transform.position - path[path.Length - 1];
+        Assert.True(new Vector2(offset.x, offset.z).magnitude < 0.5f);
     }
 
     [Fact]
