@@ -41,6 +41,17 @@ public static class Program
             case "wait":
                 Wait(float.Parse(argument, System.Globalization.CultureInfo.InvariantCulture));
                 return null;
+            case "key":
+                EngineHost.PressKey(Enum.Parse<KeyCode>(argument));
+                Wait(2 * FrameTime);
+                return null;
+            case "slide":
+                var parts = argument.Split(' ');
+                var slider = UnityEngine.Object.FindObjectsOfType<Slider>().FirstOrDefault(s => s.name == parts[0]);
+                if (slider == null) return "no slider " + parts[0];
+                slider.value = float.Parse(parts[1], System.Globalization.CultureInfo.InvariantCulture);
+                Wait(FrameTime);
+                return null;
             default:
                 return "unknown command: " + command;
         }

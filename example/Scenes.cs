@@ -100,6 +100,7 @@ public static class Scenes
         splash.GetComponent<Image>().sprite = Sprite("FADE");
         splash.GetComponent<SplashSpace>().Set("splash", splash.GetComponent<Image>());
         new GameObject("GameHelper", typeof(GameHelper));
+        Pieces.Place(id, generator);
     }
 
     /// <summary>The generator as the designer set it up: sizes, walk steps, the wall, edge, ground

@@ -75,17 +75,17 @@ public class MapFiller : MonoBehaviour
         }
 
         for (int i = 0; i < coinsCount && rooms.Count > 0; i++)
-            if (Random.value < coinPropability)
+            if (Random.value <= coinPropability)
                 Build(coin, TakeRoom(rooms));
         for (int i = 0; i < diamondsCount && rooms.Count > 0; i++)
-            if (Random.value < diamondPropability)
+            if (Random.value <= diamondPropability)
                 Build(diamond, TakeRoom(rooms));
         for (int i = 0; i < spikesCount && rooms.Count > 0; i++)
-            if (Random.value < spikePropability)
+            if (Random.value <= spikePropability)
                 Build(spike, TakeRoom(rooms));
         for (int i = 0; i < monstersCount && rooms.Count > 0; i++)
         {
-            if (Random.value < monsterPropability)
+            if (Random.value <= monsterPropability)
             {
                 var room = TakeRoom(rooms);
                 BuildMoster(room.x, room.y, generator.map, room.lastSide);
