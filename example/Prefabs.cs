@@ -1,6 +1,7 @@
 // The host's part: the prefabs that the editor would hold (under Resources where the scripts load
 // them by name), built in code on the engine stand-in.
 using System.Collections.Generic;
+using UnityEditor.Events;
 using UnityEngine;
 using UnityEngine.UI;
 using static Editor;
@@ -14,6 +15,10 @@ public static class Prefabs
     {
         EngineHost.AddResource("GameManager", GameManager());
         EngineHost.AddResource("Dialogs/CompleteDialog", CompleteDialog());
+        EngineHost.AddResource("Dialogs/SettingsDialog", SettingsDialog());
+        EngineHost.AddResource("Dialogs/PauseDialog", PauseDialog());
+        EngineHost.AddResource("Dialogs/ChestDialog", ChestDialog());
+        EngineHost.AddResource("Dialogs/LotoDialog", LotoDialog());
     }
 
     static GameObject GameManager()
@@ -112,6 +117,57 @@ public static class Prefabs
         var go = Scenes.Item("Monster", "OnEnemyCollided");
         go.AddComponent<Monster>().Set("speed", 2f);
         return go;
+    }
+
+    static GameObject SettingsDialog()
+    {
+        var (root, panel) = Dialog("SettingsDialog");
+        var dialog = root.AddComponent<SettingsDialog>();
+        Slider Slider(string name, UnityEngine.Events.UnityAction<float> changed)
+        {
+            var slider = panel.UI(name).AddComponent<Slider>();
+            UnityEventTools.AddPersistentListener(slider.onValueChanged, changed);
+            return slider;
+        }
+        dialog.Set("dialog", panel.transform).Set("sounds", Slider("Sounds", dialog.OnSoundsChanged)).Set("soundsText", panel.Label("SoundsValue"))
+            .Set("music", Slider("Music", dialog.OnMusicChanged)).Set("musicText", panel.Label("MusicValue"));
+        foreach (var language in new[] { "English", "Russian" })
+            UnityEventTools.AddStringPersistentListener(panel.Button(language, null).onClick, dialog.SetLanguage, language);
+        panel.Button("Close", dialog.OnClose);
+        return root;
+    }
+
+    static GameObject PauseDialog()
+    {
+        var (root, panel) = Dialog("PauseDialog");
+        var dialog = root.AddComponent<PauseDialog>().Set("dialog", panel.transform);
+        panel.Label("Title", "Pause");
+        panel.Button("Close", dialog.OnClose);
+        panel.Button("Menu", dialog.OnMenu);
+        panel.Button("Restart", dialog.OnResart);
+        return root;
+    }
+
+    static GameObject ChestDialog()
+    {
+        var (root, panel) = Dialog("ChestDialog");
+        panel.Child("Light", typeof(Light));
+        var dialog = root.AddComponent<ChestDialog>();
+        dialog.Set("dialog", panel.transform).Set("skinName", panel.Label("SkinName")).Set("content", panel.UI("Content").transform);
+        panel.Button("Continue", dialog.OnContinue);
+        return root;
+    }
+
+    static GameObject LotoDialog()
+    {
+        var (root, panel) = Dialog("LotoDialog");
+        var dialog = root.AddComponent<LotoDialog>();
+        panel.Label("Title", "Lottery");
+        dialog.Set("dialog", panel.transform).Set("arrow", panel.UI("Arrow").transform).Set("arrowShadow", panel.UI("ArrowShadow").transform)
+            .Set("animation", panel.AddComponent<Animation>()).Set("loto", panel.AddComponent<AudioSource>())
+            .Set("again", panel.Button("Try again", dialog.OnTryAgain));
+        panel.Button("Continue", dialog.OnContinue);
+        return root;
     }
 
     static Transform Diamond(GameObject parent, string name)

@@ -17,7 +17,7 @@ public static class Program
         EngineHost.PersistentDataPath = Path.GetFullPath(args.Length > 0 ? args[0] : "save");
         Directory.CreateDirectory(EngineHost.PersistentDataPath);
         Scenes.Install();
-        Scenes.Load("Levels");
+        Scenes.Load("Menu");
         Console.WriteLine(Screen());
         string line;
         while (!EngineHost.QuitRequested && (line = Console.ReadLine()) != null && line.Trim() != "quit")
@@ -67,7 +67,7 @@ public static class Program
     public static string Swipe(string direction)
     {
         var detector = UnityEngine.Object.FindObjectOfType<SwipeDetector>();
-        if (detector == null) return "nothing takes swipes here";
+        if (detector == null) return Scroll(direction);
         var start = new Vector2(EngineHost.ScreenWidth / 2f, EngineHost.ScreenHeight / 2f);
         var move = direction == "left" ? new Vector2(-300, 0) : direction == "right" ? new Vector2(300, 0) :
                    direction == "up" ? new Vector2(0, 300) : new Vector2(0, -300);
@@ -81,6 +81,20 @@ public static class Program
             EngineHost.Frame(FrameTime);
             still = player != null && player.transform.position == before ? still + 1 : 0;
         }
+        return null;
+    }
+
+    /// <summary>Drags a snapping scroll by one element, as the UI's scroll does (a swipe left
+    /// shows the next), then frames while it snaps.</summary>
+    static string Scroll(string direction)
+    {
+        var snap = UnityEngine.Object.FindObjectOfType<SnapScrollRect>();
+        if (snap == null || (direction != "left" && direction != "right")) return "nothing takes swipes here";
+        var content = snap.GetComponent<ScrollRect>().content;
+        snap.OnBeginDrag(new PointerEventData());
+        content.anchoredPosition += new Vector2(direction == "left" ? Layout.Spacing : -Layout.Spacing, 0);
+        snap.OnEndDrag(new PointerEventData());
+        Wait(0.5f);
         return null;
     }
 
@@ -102,23 +116,15 @@ public static class Program
     {
         var screen = new System.Text.StringBuilder("== " + SceneManager.GetActiveScene().name + "\n");
         foreach (var canvas in UnityEngine.Object.FindObjectsOfType<Canvas>()) Describe(canvas.transform, screen);
-        var generator = UnityEngine.Object.FindObjectOfType<Generator>();
-        if (generator != null && generator.map != null) screen.Append(Maze(generator));
-        return screen.ToString().TrimEnd();
+        return (screen + Maze()).TrimEnd();
     }
 
-    /// <summary>The maze seen from above, north up: # wall, . ground, P player, D diamond, c coin,
-    /// ^ raised spike, v lowered spike, M monster, E end point.</summary>
-    public static string Maze(Generator generator)
+    /// <summary>The maze seen from above, a character a tile, north up: # wall, . ground,
+    /// P player, D diamond, c coin, ^ raised spike, v lowered spike, M monster, E end point.</summary>
+    public static string Maze()
     {
-        int width = generator.map.GetLength(0), height = generator.map.GetLength(1);
-        var grid = new char[width, height];
-        var origin = generator.transform.position;
-        void Mark(Vector3 position, char mark)
-        {
-            int x = Mathf.RoundToInt((position.x - origin.x) / generator.sizeX), y = Mathf.RoundToInt((position.z - origin.z) / generator.sizeY);
-            if (x >= 0 && y >= 0 && x < width && y < height && Rank(mark) > Rank(grid[x, y])) grid[x, y] = mark;
-        }
+        var marks = new System.Collections.Generic.Dictionary<(int x, int y), char>();
+        var tiles = new System.Collections.Generic.List<(int x, int y)>();
         foreach (var c in UnityEngine.Object.FindObjectsOfType<Collider>().Where(c => c.enabled || c.GetComponent<Spike>() != null))
         {
             var invoker = c.GetComponent<ColliderInvoker>();
@@ -127,18 +133,21 @@ public static class Program
                 c.GetComponent<Spike>() != null ? (c.enabled ? '^' : 'v') : invoker == null ? ' ' :
                 invoker.messengerEvent == "OnDiamondCollected" ? 'D' : invoker.messengerEvent == "OnCoinCollected" ? 'c' :
                 invoker.messengerEvent == "OnGameEnded" ? 'E' : ' ';
-            Mark(c.transform.position, mark);
+            var at = (Mathf.RoundToInt(c.transform.position.x), Mathf.RoundToInt(c.transform.position.z));
+            if (mark == '#' || mark == '.') tiles.Add(at);
+            if (mark != ' ' && (!marks.TryGetValue(at, out var old) || Rank(mark) > Rank(old))) marks[at] = mark;
         }
-        var rows = new System.Text.StringBuilder();
-        for (int y = height - 1; y >= 0; y--)
+        if (tiles.Count == 0) return "";
+        var rows = new System.Text.StringBuilder("\n");
+        for (int y = tiles.Max(k => k.y); y >= tiles.Min(k => k.y); y--)
         {
-            for (int x = 0; x < width; x++) rows.Append(grid[x, y] == '\0' ? ' ' : grid[x, y]);
+            for (int x = tiles.Min(k => k.x); x <= tiles.Max(k => k.x); x++) rows.Append(marks.TryGetValue((x, y), out var m) ? m : ' ');
             rows.Append('\n');
         }
         return rows.ToString();
     }
 
-    static int Rank(char mark) => " .#EcvD^MP".IndexOf(mark == '\0' ? ' ' : mark);
+    static int Rank(char mark) => " .#EcvD^MP".IndexOf(mark);
 
     static void Describe(Transform t, System.Text.StringBuilder screen)
     {

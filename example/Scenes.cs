@@ -1,5 +1,6 @@
 // The host's part: the scenes that the editor would hold, built in code when SceneManager loads
 // them, on the engine stand-in.
+using System.Linq;
 using UnityEditor.Events;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -34,10 +35,85 @@ public static class Scenes
         {
             case "Levels": Levels(); break;
             case "L0": case "L1": case "L2": Level(name[1] - '0'); break;
+            case "Menu": Menu(); break;
+            case "Tutorial": Tutorial(); break;
+            case "Shop": Shop(); break;
         }
     }
 
-    static GameObject Canvas() => new GameObject("Canvas", typeof(RectTransform), typeof(Canvas));
+    static GameObject Canvas() => new GameObject("Canvas", typeof(RectTransform), typeof(Canvas), typeof(Callbacks));
+
+    static void Back(GameObject canvas, string scene) =>
+        UnityEventTools.AddStringPersistentListener(canvas.Button("Back", null).onClick, canvas.GetComponent<Callbacks>().LoadScene, scene);
+
+    /// <summary>The main menu, with the music and the sound volume that carry on from it.</summary>
+    static void Menu()
+    {
+        var canvas = Canvas();
+        var callbacks = canvas.GetComponent<Callbacks>();
+        canvas.Button("Play", callbacks.OnPlay);
+        UnityEventTools.AddStringPersistentListener(canvas.Button("Shop", null).onClick, callbacks.LoadScene, "Shop");
+        canvas.Button("Settings", callbacks.ShowSettingsDialog);
+        canvas.Button("Exit", callbacks.Exit);
+        new GameObject("Music", typeof(AudioSource), typeof(Music));
+        new GameObject("Sound", typeof(Sound));
+    }
+
+    /// <summary>The tutorial: a corridor north from the spawn, with two analytics steps, a
+    /// diamond and the end point; off the corridor is a fall.</summary>
+    static void Tutorial()
+    {
+        var helper = new GameObject("TutorialHelper", typeof(TutorialHelper)).GetComponent<TutorialHelper>();
+        helper.spawns = new[] { new TutorialHelper.Spawn() };
+        var ground = Piece("Ground", GroundLayer, new Vector3(0, -0.5f, 0));
+        for (int z = 0; z <= 6; z++) Instantiate(ground, z);
+        var spawn = Instantiate(Trigger("Spawn"), 0);
+        UnityEventTools.AddIntPersistentListener(spawn.AddComponent<ColliderTrigger>().onTriggerEnter, helper.SetSpawnPosition, 0);
+        for (int step = 1; step <= 2; step++) Instantiate(Trigger("Step"), step * 2).AddComponent<TutorialAnalytics>().stepId = step;
+        Instantiate(Prefabs.Diamond(), 5);
+        Instantiate(Item("EndPoint", "OnGameEnded"), 6);
+        Instantiate(Piece("Wall", WallLayer, new Vector3(0, 0.5f, 0)), 7);
+        new GameObject("Player", typeof(SkinAccept));
+        HUD(Vector3.zero);
+    }
+
+    static GameObject Instantiate(GameObject prefab, int z)
+    {
+        var go = Object.Instantiate(prefab);
+        go.transform.position = new Vector3(0, 0, z);
+        return go;
+    }
+
+    static GameObject Trigger(string name)
+    {
+        var go = EngineHost.Prefab(name);
+        go.Box(new Vector3(0, 0.5f, 0), new Vector3(0.2f, 2, 0.2f), true);
+        return go;
+    }
+
+    /// <summary>The shop: a skin card a skin in a snapping, scaling scroll, the chest, the video
+    /// and the store.</summary>
+    static void Shop()
+    {
+        var canvas = Canvas();
+        var scroll = canvas.UI("Skins", typeof(ScrollRect), typeof(ScaleScrollRect));
+        var rect = scroll.GetComponent<ScrollRect>();
+        rect.content = (RectTransform)scroll.UI("Content", typeof(Layout)).transform;
+        scroll.GetComponent<ScaleScrollRect>().ScaleCurve = new AnimationCurve(new Keyframe(0, 0.7f), new Keyframe(1, 1));
+        ((RectTransform)scroll.transform).sizeDelta = new Vector2(Layout.Spacing, 400);
+        canvas.UI("Coins", typeof(Text), typeof(CoinUpdater));
+        var helper = canvas.AddComponent<ShopHelper>();
+        UnityEventTools.AddPersistentListener(scroll.AddComponent<SnapScrollRect>().OnSnapChanged, helper.OnSnapChanged);
+        var chest = canvas.UI("ChestGroup");
+        var video = canvas.UI("VideoGroup");
+        helper.Set("skinsScrollRect", rect).Set("skinPreviewPrefab", EngineHost.Prefab("SkinCard", typeof(RectTransform)))
+            .Set("skinNameText", canvas.Label("SkinName")).Set("chestPriceText", chest.Label("ChestPrice")).Set("videoRewardText", video.Label("VideoReward"))
+            .Set("selectButton", canvas.Button("Select", helper.OnSkinSelect).gameObject).Set("buyButton", canvas.Button("Buy", helper.BuySkin).gameObject)
+            .Set("chestGroup", chest).Set("videoGroup", video).Set("iapManager", new GameObject("IAP", typeof(MyIAPManager)).GetComponent<MyIAPManager>());
+        chest.Button("Chest", helper.OnChestBuy);
+        video.Button("Video", helper.OnVideo);
+        Back(canvas, "Menu");
+    }
 
     static void Levels()
     {
@@ -48,6 +124,7 @@ public static class Scenes
         var helper = canvas.AddComponent<LevelsHelper>().Set("levelsScrollRect", rect).Set("levelContentPreviewPrefab", EngineHost.Prefab("Page", typeof(RectTransform)))
             .Set("levelPreviewPrefab", LevelPreview()).Set("pageText", canvas.Label("Page")).Set("levelsOnPage", 9);
         UnityEventTools.AddPersistentListener(scroll.AddComponent<SnapScrollRect>().OnSnapChanged, helper.OnPageChanged);
+        Back(canvas, "Menu");
     }
 
     static GameObject LevelPreview()
@@ -81,10 +158,26 @@ public static class Scenes
         generator.Generate();
         var start = Object.FindObjectOfType<Tester>().transform.position;
         new GameObject("Player", typeof(SkinAccept)).transform.position = start;
+        var path = generator.paths.Aggregate((a, b) => b.Length > a.Length ? b : a);
+        if (id > 0)
+        {
+            var chest = Object.Instantiate(Trigger("Chest"));
+            chest.transform.position = generator.transform.TransformPoint(path[2] + new Vector3(0, -3, 0));
+            chest.AddComponent<Chest>().Set("id", id).Set("skinId", id == 1 ? -1 : 2);
+        }
+        var canvas = HUD(start);
+        canvas.Button("Pause", canvas.GetComponent<Callbacks>().ShowPauseDialog);
+        canvas.Button("Retry", canvas.GetComponent<Callbacks>().Restart);
+        new GameObject("GameHelper", typeof(GameHelper));
+        Pieces.Place(id, generator);
+    }
+
+    /// <summary>The camera over the start, the swipe area, coins, diamonds and the fade.</summary>
+    static GameObject HUD(Vector3 start)
+    {
         var camera = new GameObject("Main Camera", typeof(Camera), typeof(CameraFollower));
         camera.transform.position = start + new Vector3(0, 8, -4);
         camera.transform.eulerAngles = new Vector3(60, 0, 0);
-
         var canvas = Canvas();
         canvas.UI("Swipe", typeof(SwipeDetector));
         canvas.UI("Coins", typeof(Text), typeof(CoinUpdater));
@@ -99,8 +192,7 @@ public static class Scenes
         var splash = canvas.UI("Splash", typeof(Image), typeof(SplashSpace));
         splash.GetComponent<Image>().sprite = Sprite("FADE");
         splash.GetComponent<SplashSpace>().Set("splash", splash.GetComponent<Image>());
-        new GameObject("GameHelper", typeof(GameHelper));
-        Pieces.Place(id, generator);
+        return canvas;
     }
 
     /// <summary>The generator as the designer set it up: sizes, walk steps, the wall, edge, ground

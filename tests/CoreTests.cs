@@ -11,7 +11,7 @@ public class StartTests : World
     {
         Scenes.Load("Levels");
         Program.Wait(0.1f);
-        Assert.Equal("== Levels\n[ 1 . . . ]\n[ locked . . . ]\n[ locked . . . ]\n1/1", Program.Screen());
+        Assert.Equal("== Levels\n[ 1 . . . ]\n[ locked . . . ]\n[ locked . . . ]\n1/1\n[ Back ]", Program.Screen());
         Assert.False(File.Exists(Path.Combine(SaveFolder, "data.bin")));
         var data = GameManager.Instance.data;
         Assert.Equal((0, 0, false), (data.coins, data.currentSkinId, data.tutorial));

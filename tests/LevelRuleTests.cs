@@ -57,7 +57,7 @@ public class LevelRuleTests : LevelWorld
         GameManager.Instance.UpdateLevel(0, 1, 2);
         Scenes.Load("Levels");
         Program.Wait(0.1f);
-        Assert.Equal("== Levels\n[ 1 . . . ]\n[ 2 * * . ]\n[ locked . . . ]\n1/1", Program.Screen());
+        Assert.Equal("== Levels\n[ 1 . . . ]\n[ 2 * * . ]\n[ locked . . . ]\n1/1\n[ Back ]", Program.Screen());
         Assert.Equal("no button 3", Program.Tap("3"));
         Object.FindObjectsOfType<LevelPreview>().Last().OnClick();
         Program.Wait(0.1f);

@@ -22,10 +22,15 @@ public abstract class World
         var manager = Object.FindObjectOfType<GameManager>();
         if (manager != null) Object.DestroyImmediate(manager.gameObject);
         Time.timeScale = 1;
+        UnityEngine.RemoteSettings.ClearForHost();
         foreach (var shown in Object.FindObjectsOfType<MonoBehaviour>().Where(b => b.GetType().BaseType.Name.StartsWith("DialogSingleton")))
             shown.GetType().GetMethod("HideImmediately").Invoke(shown, null);
         Scenes.Load("Empty");
     }
 
     protected static T Find<T>() where T : Object => Object.FindObjectOfType<T>();
+    protected static string Scene => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
+
+    /// <summary>Taps a button that must be there.</summary>
+    protected static void Tap(string name) => Assert.Null(Program.Tap(name));
 }
