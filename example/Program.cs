@@ -68,6 +68,9 @@ public static class Program
     {
         var detector = UnityEngine.Object.FindObjectOfType<SwipeDetector>();
         if (detector == null) return Scroll(direction);
+        // As the event system does, a dialog over the screen takes the drag.
+        if (UnityEngine.Object.FindObjectsOfType<MonoBehaviour>().Any(b => b.GetType().BaseType.Name.StartsWith("DialogSingleton")))
+            return "a dialog covers the screen";
         var start = new Vector2(EngineHost.ScreenWidth / 2f, EngineHost.ScreenHeight / 2f);
         var move = direction == "left" ? new Vector2(-300, 0) : direction == "right" ? new Vector2(300, 0) :
                    direction == "up" ? new Vector2(0, 300) : new Vector2(0, -300);
@@ -120,7 +123,7 @@ public static class Program
     }
 
     /// <summary>The maze seen from above, a character a tile, north up: # wall, . ground,
-    /// P player, D diamond, c coin, ^ raised spike, v lowered spike, M monster, E end point.</summary>
+    /// P player, D diamond, c coin, C chest, ^ raised spike, v lowered spike, M monster, E end point.</summary>
     public static string Maze()
     {
         var marks = new System.Collections.Generic.Dictionary<(int x, int y), char>();
@@ -129,7 +132,7 @@ public static class Program
         {
             var invoker = c.GetComponent<ColliderInvoker>();
             var mark = c.gameObject.layer == Editor.WallLayer ? '#' : c.gameObject.layer == Editor.GroundLayer ? '.' :
-                c.GetComponent<PlayerController>() != null ? 'P' : c.GetComponent<Monster>() != null ? 'M' :
+                c.GetComponent<PlayerController>() != null ? 'P' : c.GetComponent<Monster>() != null ? 'M' : c.GetComponent<Chest>() != null ? 'C' :
                 c.GetComponent<Spike>() != null ? (c.enabled ? '^' : 'v') : invoker == null ? ' ' :
                 invoker.messengerEvent == "OnDiamondCollected" ? 'D' : invoker.messengerEvent == "OnCoinCollected" ? 'c' :
                 invoker.messengerEvent == "OnGameEnded" ? 'E' : ' ';
@@ -147,7 +150,7 @@ public static class Program
         return rows.ToString();
     }
 
-    static int Rank(char mark) => " .#EcvD^MP".IndexOf(mark);
+    static int Rank(char mark) => " .#EcvDC^MP".IndexOf(mark);
 
     static void Describe(Transform t, System.Text.StringBuilder screen)
     {

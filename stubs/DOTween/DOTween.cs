@@ -328,24 +328,18 @@ namespace DG.Tweening
                 e => t.localEulerAngles = Vector3.LerpUnclamped(from, to, e));
         }
 
-        public static Tweener DOLocalMoveY(this Transform t, float endValue, float duration)
-        {
-            float from = 0;
-            return Tweener.Make(t, duration, () => from = t.localPosition.y, e =>
-            {
-                var p = t.localPosition;
-                p.y = from + (endValue - from) * e;
-                t.localPosition = p;
-            });
-        }
+        public static Tweener DOLocalMoveY(this Transform t, float endValue, float duration) => DOLocalMove(t, 1, endValue, duration);
+        public static Tweener DOLocalMoveZ(this Transform t, float endValue, float duration) => DOLocalMove(t, 2, endValue, duration);
 
-        public static Tweener DOLocalMoveZ(this Transform t, float endValue, float duration)
+        /// <summary>Moves one axis (1 for y, 2 for z) of the local position.</summary>
+        static Tweener DOLocalMove(Transform t, int axis, float endValue, float duration)
         {
             float from = 0;
-            return Tweener.Make(t, duration, () => from = t.localPosition.z, e =>
+            return Tweener.Make(t, duration, () => from = axis == 1 ? t.localPosition.y : t.localPosition.z, e =>
             {
                 var p = t.localPosition;
-                p.z = from + (endValue - from) * e;
+                if (axis == 1) p.y = from + (endValue - from) * e;
+                else p.z = from + (endValue - from) * e;
                 t.localPosition = p;
             });
         }
