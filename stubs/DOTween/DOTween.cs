@@ -11,8 +11,8 @@ namespace DG.Tweening
     // Unset (0) is what a serialized Ease field holds by default; it behaves as OutQuad.
     public enum Ease { Unset, Linear, InSine, OutSine, InOutSine, OutQuad, InOutQuad, OutQuart, InBack, OutBack, OutBounce }
 
-    // The *AxisAdd modes add the given angles to the start rotation; the others rotate to them.
-    public enum RotateMode { Fast, FastBeyond360, WorldAxisAdd, LocalAxisAdd }
+    // LocalAxisAdd adds the given angles to the start rotation; Fast rotates to them.
+    public enum RotateMode { Fast, LocalAxisAdd }
 
     public static class DOTween
     {
@@ -306,7 +306,7 @@ namespace DG.Tweening
     {
         public static int DOKill(this Component target) => DOTween.KillTarget(target);
 
-        static bool Adds(RotateMode mode) => mode == RotateMode.WorldAxisAdd || mode == RotateMode.LocalAxisAdd;
+        static bool Adds(RotateMode mode) => mode == RotateMode.LocalAxisAdd;
 
         public static Tweener DOScale(this Transform t, Vector3 endValue, float duration)
         {

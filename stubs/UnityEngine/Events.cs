@@ -25,7 +25,6 @@ namespace UnityEngine.Events
         readonly List<Delegate> runtime = new List<Delegate>();
 
         protected void Add(Delegate call) => runtime.Add(call);
-        protected void Remove(Delegate call) => runtime.Remove(call);
 
         /// <summary>Persistent calls first, each on a target that still exists (with its fixed
         /// argument, if it has one), then the runtime listeners.</summary>
@@ -48,7 +47,6 @@ namespace UnityEngine.Events
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) => Add(call);
-        public void RemoveListener(UnityAction call) => Remove(call);
         public void Invoke() => InvokeAll();
     }
 
@@ -56,7 +54,6 @@ namespace UnityEngine.Events
     public abstract class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) => Add(call);
-        public void RemoveListener(UnityAction<T0> call) => Remove(call);
         public void Invoke(T0 arg0) => InvokeAll(arg0);
     }
 
@@ -64,7 +61,6 @@ namespace UnityEngine.Events
     public abstract class UnityEvent<T0, T1> : UnityEventBase
     {
         public void AddListener(UnityAction<T0, T1> call) => Add(call);
-        public void RemoveListener(UnityAction<T0, T1> call) => Remove(call);
         public void Invoke(T0 arg0, T1 arg1) => InvokeAll(arg0, arg1);
     }
 }

@@ -18,7 +18,7 @@ namespace UnityEngine
         public static void LogError(object message) => Console.WriteLine("Error: " + message);
     }
 
-    public enum RuntimePlatform { OSXPlayer, WindowsPlayer, IPhonePlayer, Android, LinuxPlayer }
+    public enum RuntimePlatform { OSXPlayer, IPhonePlayer, LinuxPlayer }
 
     public static class Application
     {
@@ -134,7 +134,7 @@ namespace UnityEngine
         public static void DrawWireSphere(Vector3 center, float radius) => EngineHost.GizmoSpheres.Add((center, radius));
     }
 
-    public enum KeyCode { None, P }
+    public enum KeyCode { P }
 
     public static class Input
     {
@@ -152,7 +152,7 @@ namespace UnityEngine
             System.IO.File.WriteAllBytes(System.IO.Path.Combine(Application.persistentDataPath, filename), blankPng);
     }
 
-    [Flags] public enum DepthTextureMode { None = 0, Depth = 1, DepthNormals = 2, MotionVectors = 4 }
+    [Flags] public enum DepthTextureMode { None = 0, Depth = 1 }
 
     public class Camera : Behaviour
     {
