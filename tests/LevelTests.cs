@@ -51,7 +51,7 @@ public class PlayLevelTests : LevelWorld
     }
 
     [Fact]
-    public void ASwipeOffTheGroundFallsAndTheSceneReloads()
+    public void ASwipeOffTheGroundOrRetryFadesAndReloadsTheScene()
     {
         Play(0);
         var old = Player;
@@ -66,6 +66,12 @@ public class PlayLevelTests : LevelWorld
         Program.Wait(2.6f);
         Assert.NotSame(old, Player);
         Assert.Equal(path[0], Player.transform.position);
+
+        old = Player;
+        Tap("Retry");
+        Assert.Contains("FADE", Program.Screen());
+        Program.Wait(2f);
+        Assert.NotSame(old, Player);
     }
 
     [Fact]
