@@ -5,7 +5,6 @@ namespace UnityEngine.EventSystems
     public class PointerEventData
     {
         public Vector2 position { get; set; }
-        public PointerEventData() { }
     }
 
     public interface IDragHandler { void OnDrag(PointerEventData eventData); }
