@@ -44,7 +44,6 @@ public class GameHelper : MonoBehaviour
             });
 
         GameManager.Instance.OpenNextLevel();
-        GameManager.Instance.Save();
 
         DialogSingleton<CompleteDialog>.Instance.Show(difference, collectedDiamonds, collectedCoins, GameManager.Instance.currentLevelId);
 
@@ -54,6 +53,7 @@ public class GameHelper : MonoBehaviour
         }
 
         GameManager.Instance.data.coins += collectedCoins;
+        GameManager.Instance.Save();
     }
 
     [Messenger.Handler("OnDiamondCollected")]

@@ -176,6 +176,7 @@ public class ShopHelper : MonoBehaviour
         {
             case ShowResult.Finished:
                 GameManager.Instance.data.coins += videoReward;
+                GameManager.Instance.Save();
                 UpdateUI(objectLast.GetComponentInChildren<SkinPreview>());
 
                 MyAnalytics.CustomEvent("Advertisement/RewardedCompleted");

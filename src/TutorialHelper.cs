@@ -62,10 +62,7 @@ public class TutorialHelper : MonoBehaviour
     {
         // Both diamond arguments to CompleteDialog receive the same count.
         var diamonds = collectedDiamonds;
-        // The tutorial flag is saved before coins are added, so the coin change is not part of
-        // this save.
         ISSingleton<GameManager>.Instance.data.tutorial = true;
-        ISSingleton<GameManager>.Instance.Save();
 
         DialogSingleton<CompleteDialog>.Instance.Show(diamonds, collectedDiamonds, 0, ISSingleton<GameManager>.Instance.currentLevelId);
 
@@ -73,6 +70,7 @@ public class TutorialHelper : MonoBehaviour
         {
             ISSingleton<GameManager>.Instance.data.coins += ISSingleton<GameManager>.Instance.coinsForDiamond * diamonds;
         }
+        ISSingleton<GameManager>.Instance.Save();
     }
 
     [Messenger.Handler("OnPlayerDied", false)]

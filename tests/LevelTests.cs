@@ -117,7 +117,7 @@ public class PlayLevelTests : LevelWorld
         var saved = SaveUtils.Load<Data>("data.bin", null);
         Assert.Equal(diamonds, saved.FindLevelDataById(0, 0).diamonds);
         Assert.NotNull(saved.FindLevelDataById(0, 1));
-        Assert.Equal(coins, GameManager.Instance.data.coins);
+        Assert.Equal((coins, coins), (GameManager.Instance.data.coins, saved.coins));
         Program.Wait(2f);
         var screen = Program.Screen();
         Assert.Contains("Level 1\n" + coins + "\n[ Continue ]\n[ Restart ]", screen);

@@ -49,8 +49,9 @@ public class MenuTests : LevelWorld
         Program.Swipe("up");
         Program.Wait(2f);
         Assert.Null(Find<TutorialAnalytics>());
-        Assert.True(SaveUtils.Load<Data>("data.bin", null).tutorial);
-        Assert.Equal(GameManager.Instance.coinsForDiamond, GameManager.Instance.data.coins);
+        var saved = SaveUtils.Load<Data>("data.bin", null);
+        Assert.True(saved.tutorial);
+        Assert.Equal((10, 10), (GameManager.Instance.data.coins, saved.coins));
         Assert.Contains("Tutorial\n10\n[ Continue ]", Program.Screen());
         Tap("Continue");
         Assert.Equal("Levels", Scene);
@@ -131,7 +132,7 @@ public class ShopTests : World
         Tap("Chest");
         Assert.Equal((30, 1), (Data.coins, Data.skins.Count));
         Tap("Video");
-        Assert.Equal(60, Data.coins);
+        Assert.Equal((60, 60), (Data.coins, SaveUtils.Load<Data>("data.bin", null).coins));
         Tap("Chest");
         Assert.Equal((20, 2), (Data.coins, Data.skins.Count));
         Assert.Contains(GameManager.Instance.FindSkinViewDataById(Data.skins[1].id).name + "\n[ Continue ]", Program.Screen());
