@@ -38,6 +38,8 @@ public static class Program
                 return Swipe(words[0]);
             case "tap":
                 return Tap(argument);
+            case "press": case "release":
+                return Point(words[0] == "press", argument);
             case "wait":
                 Wait(float.Parse(argument, System.Globalization.CultureInfo.InvariantCulture));
                 return null;
@@ -110,6 +112,27 @@ public static class Program
         if (button == null) return "no button " + name;
         button.onClick.Invoke();
         Wait(1f);
+        return null;
+    }
+
+    /// <summary>The pointer pressed on or released from the first active object so named, as the
+    /// event system sends it (enter then down, or up then exit), then one frame.</summary>
+    static string Point(bool press, string name)
+    {
+        var target = UnityEngine.Object.FindObjectsOfType<Transform>().FirstOrDefault(t => t.name == name)?.gameObject;
+        if (target == null) return "no object " + name;
+        var data = new PointerEventData();
+        if (press)
+        {
+            target.GetComponent<IPointerEnterHandler>()?.OnPointerEnter(data);
+            target.GetComponent<IPointerDownHandler>()?.OnPointerDown(data);
+        }
+        else
+        {
+            target.GetComponent<IPointerUpHandler>()?.OnPointerUp(data);
+            target.GetComponent<IPointerExitHandler>()?.OnPointerExit(data);
+        }
+        Wait(FrameTime);
         return null;
     }
 

@@ -151,25 +151,43 @@ public static class Scenes
     public static readonly (int seed, int spikes, int monsters)[] LevelSetups = { (7, 0, 0), (3, 2, 0), (5, 1, 2) };
 
     /// <summary>A level: the designer's generated maze, the player's placeholder at the path's
-    /// start, the camera, the screen's canvas and GameHelper.</summary>
+    /// start, the camera, the screen's canvas, GameHelper, the level's pieces and its chest. The
+    /// maze's seed gives the maze alone: the run's own random draws go on after it.</summary>
     static void Level(int id)
     {
+        var state = Random.state;
         var generator = Maze(LevelSetups[id].seed, LevelSetups[id].spikes, LevelSetups[id].monsters);
         generator.Generate();
+        Random.state = state;
         var start = Object.FindObjectOfType<Tester>().transform.position;
         new GameObject("Player", typeof(SkinAccept)).transform.position = start;
-        var path = generator.paths.Aggregate((a, b) => b.Length > a.Length ? b : a);
-        if (id > 0)
-        {
-            var chest = Object.Instantiate(Trigger("Chest"));
-            chest.transform.position = generator.transform.TransformPoint(path[2] + new Vector3(0, -3, 0));
-            chest.AddComponent<Chest>().Set("id", id).Set("skinId", id == 1 ? -1 : 2);
-        }
         var canvas = HUD(start);
         canvas.Button("Pause", canvas.GetComponent<Callbacks>().ShowPauseDialog);
         canvas.Button("Retry", canvas.GetComponent<Callbacks>().Restart);
         new GameObject("GameHelper", typeof(GameHelper));
         Pieces.Place(id, generator);
+        if (id > 0)
+        {
+            var path = generator.paths.Aggregate((a, b) => b.Length > a.Length ? b : a);
+            var items = (Transform)generator.GetComponent<MapFiller>().Get("root");
+            var chest = Object.Instantiate(Trigger("Chest"));
+            chest.transform.position = path.Skip(2).Select(p => generator.transform.TransformPoint(p + new Vector3(0, -3, 0))).First(room => Safe(room, items));
+            chest.AddComponent<Chest>().Set("id", id).Set("skinId", id == 1 ? -1 : 2);
+        }
+    }
+
+    /// <summary>A room for a chest: none of MapFiller's items on it, no spike on it and no monster
+    /// flying over it (a monster flies from its place along its point, on and on or back).</summary>
+    static bool Safe(Vector3 room, Transform items)
+    {
+        bool On(Vector3 at) => Mathf.RoundToInt(at.x) == Mathf.RoundToInt(room.x) && Mathf.RoundToInt(at.z) == Mathf.RoundToInt(room.z);
+        bool Ahead(Monster m)
+        {
+            var d = room - m.transform.position;
+            return On(m.transform.position) || Mathf.Abs(d.x * m.point.z - d.z * m.point.x) < 0.01f && d.x * m.point.x + d.z * m.point.z > 0;
+        }
+        return !items.Cast<Transform>().Any(t => On(t.position)) && !Object.FindObjectsOfType<Spike>().Any(s => On(s.transform.position))
+            && !Object.FindObjectsOfType<Monster>().Any(Ahead);
     }
 
     /// <summary>The camera over the start, the swipe area, coins, diamonds and the fade.</summary>

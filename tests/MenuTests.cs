@@ -163,13 +163,15 @@ public class ChestTests : LevelWorld
 {
     static Data Data => GameManager.Instance.data;
 
-    /// <summary>L1 with its spikes taken out, so the player waits out the lottery alive.</summary>
+    /// <summary>L1 by swipes to its chest: east, north over the spike's room while the spike is
+    /// down, east, and north through the teleport to the north-west room.</summary>
     void PlayLottery(float win)
     {
         Play(1);
-        foreach (var spike in Object.FindObjectsOfType<Spike>()) spike.gameObject.SetActive(false);
         Find<Chest>().winPropability = win;
-        Walk(2);
+        Program.Swipe("right");
+        Program.Wait(2.5f);
+        foreach (var swipe in new[] { "up", "right", "up" }) Program.Swipe(swipe);
     }
 
     [Fact]

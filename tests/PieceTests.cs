@@ -85,6 +85,7 @@ public class PieceTests : LevelWorld
         var (console, log) = (Console.Out, new StringWriter());
         Console.SetOut(log);
         Play(1);
+        Find<Chest>().gameObject.SetActive(false);
         Swipe("right", "left", "up", "left", "right", "left");
         Assert.Null(Find<EggTrigger>());
         Scenes.Load("Tutorial");
@@ -235,6 +236,7 @@ public class PieceTests : LevelWorld
     public void ATeleportSkipsOnlyTheFirstEntryAfterAnArrival()
     {
         Play(1);
+        Find<Chest>().gameObject.SetActive(false);
         Swipe("right", "left");
         Find<Teleport>().Blink();
         Swipe("up");
