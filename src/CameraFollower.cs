@@ -6,7 +6,6 @@ using UnityEngine;
 /// </summary>
 public class CameraFollower : MonoBehaviour
 {
-    [SerializeField]
     private Transform target;
     [SerializeField]
     private bool usingType = true;
@@ -14,12 +13,11 @@ public class CameraFollower : MonoBehaviour
     private Vector3 offset;
 
     /// <summary>
-    /// Without a target set, follows the player found in the scene.
+    /// Follows the player found in the scene.
     /// </summary>
     void Start()
     {
-        if (target == null)
-            target = FindObjectOfType<PlayerController>().transform;
+        target = FindObjectOfType<PlayerController>().transform;
         offset = transform.position - target.position;
     }
 

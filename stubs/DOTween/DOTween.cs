@@ -8,8 +8,8 @@ using UnityEngine.UI;
 
 namespace DG.Tweening
 {
-    // Unset (0) is what a serialized Ease field holds by default; it behaves as OutQuad.
-    public enum Ease { Unset, Linear, InSine, OutSine, InOutSine, OutQuad, InOutQuad, OutQuart, InBack, OutBack, OutBounce }
+    // Unset (0) is what a serialized Ease field holds by default; it eases out quadratically.
+    public enum Ease { Unset, Linear, InSine, OutSine, InOutSine, InOutQuad, OutQuart, InBack, OutBack, OutBounce }
 
     // LocalAxisAdd adds the given angles to the start rotation; Fast rotates to them.
     public enum RotateMode { Fast, LocalAxisAdd }
@@ -79,7 +79,7 @@ namespace DG.Tweening
                 case Ease.InBack: return c3 * t * t * t - c1 * t * t;
                 case Ease.OutBack: return 1f + c3 * MathF.Pow(t - 1f, 3f) + c1 * MathF.Pow(t - 1f, 2f);
                 case Ease.OutBounce: return OutBounce(t);
-                default: return 1f - (1f - t) * (1f - t); // OutQuad, and Unset
+                default: return 1f - (1f - t) * (1f - t); // Unset: out quadratic
             }
         }
 
@@ -99,7 +99,7 @@ namespace DG.Tweening
     {
         internal float duration;
         internal int loops = 1;
-        internal Ease ease;          // Unset means OutQuad; sequences ignore it (linear)
+        internal Ease ease;          // Unset means out quadratic; sequences ignore it (linear)
         internal bool unscaled;
         internal bool killed;
         internal Sequence parent;    // the sequence this tween was put into, if any

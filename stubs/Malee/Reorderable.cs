@@ -12,7 +12,7 @@ namespace Malee
     {
         [SerializeField] protected List<T> array = new List<T>();
 
-        public T this[int index] { get { return array[index]; } set { array[index] = value; } }
+        public T this[int index] { get { return array[index]; } }
         public int Length { get { return array.Count; } }
 
         // For the host, which fills the array as the inspector would.

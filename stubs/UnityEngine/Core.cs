@@ -138,8 +138,7 @@ namespace UnityEngine
             return component;
         }
 
-        public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
-        public Component GetComponent(Type type) => components.FirstOrDefault(type.IsInstanceOfType);
+        public T GetComponent<T>() => (T)(object)components.FirstOrDefault(c => c is T);
 
         public T GetComponentInChildren<T>() =>
             transform.Subtree().Select(t => t.GetComponent<T>()).FirstOrDefault(c => c != null);
@@ -182,7 +181,6 @@ namespace UnityEngine
         public Transform transform => owner.transform;
         public override string name { get => owner.name; set => owner.name = value; }
         public T GetComponent<T>() => owner.GetComponent<T>();
-        public Component GetComponent(Type type) => owner.GetComponent(type);
         public T GetComponentInChildren<T>() => owner.GetComponentInChildren<T>();
     }
 
@@ -252,7 +250,7 @@ namespace UnityEngine
         public Vector3 localEulerAngles { get; set; }
         public Vector3 localScale { get; set; } = Vector3.one;
 
-        public Transform parent { get => parentTransform; set => SetParent(value, true); }
+        public Transform parent => parentTransform;
         public Transform root => parentTransform == null ? this : parentTransform.root;
         public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
@@ -301,8 +299,6 @@ namespace UnityEngine
         }
 
         public void Rotate(Vector3 eulers) => localRotation = localRotation * Quaternion.Euler(eulers);
-
-        public void SetParent(Transform newParent) => SetParent(newParent, true);
 
         public void SetParent(Transform newParent, bool worldPositionStays)
         {

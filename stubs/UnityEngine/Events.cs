@@ -1,6 +1,6 @@
 // Plain stand-in for UnityEngine.Events and the editor's UnityEventTools, written for this
-// project's callers: events with runtime listeners and the persistent listeners that a scene or
-// prefab wires, which Instantiate copies and points at the clone.
+// project's callers: events with the persistent listeners that a scene or prefab wires, which
+// Instantiate copies and points at the clone.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -22,17 +22,13 @@ namespace UnityEngine.Events
         }
 
         internal List<PersistentCall> persistent = new List<PersistentCall>();
-        readonly List<Delegate> runtime = new List<Delegate>();
 
-        protected void Add(Delegate call) => runtime.Add(call);
-
-        /// <summary>Persistent calls first, each on a target that still exists (with its fixed
-        /// argument, if it has one), then the runtime listeners.</summary>
+        /// <summary>The persistent calls, each on a target that still exists (with its fixed
+        /// argument, if it has one).</summary>
         protected void InvokeAll(params object[] args)
         {
             foreach (var call in persistent.ToList())
                 if (call.target) call.method.Invoke(call.target, call.arguments ?? args);
-            foreach (var call in runtime.ToList()) call.DynamicInvoke(args);
         }
 
         internal UnityEventBase CloneFor(Func<Object, Object> remap)
@@ -46,21 +42,18 @@ namespace UnityEngine.Events
     [Serializable]
     public class UnityEvent : UnityEventBase
     {
-        public void AddListener(UnityAction call) => Add(call);
         public void Invoke() => InvokeAll();
     }
 
     [Serializable]
     public abstract class UnityEvent<T0> : UnityEventBase
     {
-        public void AddListener(UnityAction<T0> call) => Add(call);
         public void Invoke(T0 arg0) => InvokeAll(arg0);
     }
 
     [Serializable]
     public abstract class UnityEvent<T0, T1> : UnityEventBase
     {
-        public void AddListener(UnityAction<T0, T1> call) => Add(call);
         public void Invoke(T0 arg0, T1 arg1) => InvokeAll(arg0, arg1);
     }
 }

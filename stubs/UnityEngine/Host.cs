@@ -29,7 +29,6 @@ namespace UnityEngine
         public static bool QuitRequested;
         public static int ScreenWidth = 1080, ScreenHeight = 1920;
         public static readonly List<(Vector3 from, Vector3 to)> GizmoLines = new List<(Vector3, Vector3)>();
-        public static readonly List<(Vector3 center, float radius)> GizmoSpheres = new List<(Vector3, float)>();
 
         /// <summary>A root object outside every scene, as a prefab asset is: it gets no messages,
         /// is not found and is not destroyed by loads; what is parented under it is outside too.</summary>
@@ -97,7 +96,6 @@ namespace UnityEngine
             keysDown.Clear();
             keysDown.UnionWith(keysNext);
             keysNext.Clear();
-            Time.unscaledDeltaTime = dt;
             Time.deltaTime = dt * Time.timeScale;
             Time.time += Time.deltaTime;
 
@@ -215,7 +213,7 @@ namespace UnityEngine
         {
             var scene = SceneObjects().Where(o => o.activeInHierarchy).ToList();
             var cameras = scene.SelectMany(o => o.components.OfType<Camera>()).Where(c => c.enabled).ToList();
-            foreach (var r in scene.SelectMany(o => o.components.OfType<Renderer>()).Where(r => r.enabled).ToList())
+            foreach (var r in scene.SelectMany(o => o.components.OfType<Renderer>()).ToList())
                 foreach (var cam in cameras)
                 {
                     Camera.current = cam;
@@ -238,7 +236,6 @@ namespace UnityEngine
     public static class Time
     {
         public static float deltaTime { get; internal set; }
-        public static float unscaledDeltaTime { get; internal set; }
         public static float time { get; internal set; }
         public static float timeScale { get; set; } = 1f;
     }
@@ -361,7 +358,7 @@ namespace UnityEngine.SceneManagement
         public string name { get; internal set; }
     }
 
-    public enum LoadSceneMode { Single, Additive }
+    public enum LoadSceneMode { Single }
 
     public static class SceneManager
     {

@@ -126,12 +126,12 @@ namespace UnityEngine
         public static float Range(float min, float max) => min + value * (max - min);
     }
 
-    /// <summary>Keeps what is drawn in EngineHost.GizmoLines and GizmoSpheres.</summary>
+    /// <summary>Keeps the lines drawn in EngineHost.GizmoLines; spheres are not kept.</summary>
     public static class Gizmos
     {
         public static Color color { get; set; } = Color.white;
         public static void DrawLine(Vector3 from, Vector3 to) => EngineHost.GizmoLines.Add((from, to));
-        public static void DrawWireSphere(Vector3 center, float radius) => EngineHost.GizmoSpheres.Add((center, radius));
+        public static void DrawWireSphere(Vector3 center, float radius) { }
     }
 
     public enum KeyCode { P }
@@ -195,7 +195,6 @@ namespace UnityEngine
 
     public class Renderer : Component
     {
-        public bool enabled { get; set; } = true;
         public Material sharedMaterial { get; set; }
     }
 

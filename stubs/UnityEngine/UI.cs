@@ -8,10 +8,9 @@ namespace UnityEngine.UI
 {
     public class Graphic : MonoBehaviour
     {
-        [SerializeField] private Material m_Material;
         [SerializeField] private Color m_Color = Color.white;
 
-        public virtual Material material { get { return m_Material; } set { m_Material = value; } }
+        public virtual Material material { get; set; }
         public virtual Color color { get { return m_Color; } set { m_Color = value; } }
     }
 
@@ -64,7 +63,7 @@ namespace UnityEngine.UI
         private Vector2 m_Velocity;
 
         public RectTransform content { get { return m_Content; } set { m_Content = value; } }
-        // Kept as set: the scroll layout is not rebuilt, so content is not moved.
+        // Kept as set: the host's layout pass places the content from it.
         public float horizontalNormalizedPosition
         {
             get { return m_HorizontalNormalizedPosition; }
