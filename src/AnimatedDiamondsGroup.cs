@@ -39,7 +39,7 @@ public class AnimatedDiamondsGroup : MonoBehaviour
             .AppendCallback(() => {
                 sound.Play(pitch);
             })
-            .Append(tform.DOScale(Vector2.one * value, time / 4f * 3f).SetEase(Ease.OutSine))
+            .Append(tform.DOScale(Vector3.one * value, time / 4f * 3f).SetEase(Ease.OutSine))
             .Append(tform.DOScale(Vector3.one, time / 4f).SetEase(Ease.InSine))
             .SetUpdate(true);
     }

@@ -19,8 +19,8 @@ public class DialogSingleton <T> : MonoBehaviour where T : MonoBehaviour
     {
         get
         {
-            // OnDestroy of this T's dialog sets the flag. From then on the getter never searches
-            // or loads for this T again and returns the stored field as it is.
+            // OnApplicationQuit of this T's dialog sets the flag. From then on the getter never
+            // searches or loads for this T again and returns the stored field as it is.
             if (_applicationIsQuitting) {
                 Debug.LogWarning("[Singleton] Instance '" + typeof(T) +
                                  "' already destroyed on application quit." +
@@ -119,7 +119,7 @@ public class DialogSingleton <T> : MonoBehaviour where T : MonoBehaviour
         DontDestroyOnLoad(gameObject);
     }
  
-    public void OnDestroy ()
+    public void OnApplicationQuit ()
     {
         _applicationIsQuitting = true;
     }

@@ -202,7 +202,7 @@ public class GameManager : ISSingleton<GameManager>
         SkinViewData[] skins = GetAvalibleSkins();
         SkinViewData result = null;
 
-        if(skins.Length > 0)
+        if(skins != null && skins.Length > 0)
         {
             result = skins[UnityEngine.Random.Range(0, skins.Length)];
             OpenSkin(result.id);

@@ -38,8 +38,7 @@ public class Goal : MonoBehaviour
     private BoxCollider coll;
 
     /// <summary>
-    /// Snaps the leaves straight to the serialized starting state, with no tween and no sound, so
-    /// SetState's relative turns start from a matching pose.
+    /// Snaps the leaves straight to the serialized starting state, with no tween and no sound.
     /// </summary>
     private void Awake()
     {
@@ -93,8 +92,7 @@ public class Goal : MonoBehaviour
 
     private void SetState(GoalState state)
     {
-        // Repeating the current state is ignored. The open tweens rotate by a relative amount, so
-        // a second identical call would add another 90 degrees and replay the sound.
+        // Repeating the current state is ignored, so a second identical call replays no sound.
         if (currentState == state) return;
         currentState = state;
         switch (state)
@@ -102,16 +100,15 @@ public class Goal : MonoBehaviour
             case GoalState.OpenedBackward:
                 coll.enabled = false;
                 open.Play();
-                // Turning by +90 and -90 from the closed pose gives the same angles Awake sets for
-                // OpenedBackward.
-                left.DOBlendableLocalRotateBy(new Vector3(0f, 90f, 0f), openTime).SetEase(openType);
-                right.DOBlendableLocalRotateBy(new Vector3(0f, -90f, 0f), openTime).SetEase(openType);
+                // The same angles Awake sets for OpenedBackward, whichever state the door was in.
+                left.DOLocalRotate(new Vector3(0f, 90f, 0f), openTime).SetEase(openType);
+                right.DOLocalRotate(new Vector3(0f, -90f, 0f), openTime).SetEase(openType);
                 break;
             case GoalState.OpenedForward:
                 coll.enabled = false;
                 open.Play();
-                left.DOBlendableLocalRotateBy(new Vector3(0f, -90f, 0f), openTime).SetEase(openType);
-                right.DOBlendableLocalRotateBy(new Vector3(0f, 90f, 0f), openTime).SetEase(openType);
+                left.DOLocalRotate(new Vector3(0f, -90f, 0f), openTime).SetEase(openType);
+                right.DOLocalRotate(new Vector3(0f, 90f, 0f), openTime).SetEase(openType);
                 break;
             case GoalState.Closed:
                 coll.enabled = true;

@@ -17,6 +17,7 @@ public class Monster : MonoBehaviour
     [SerializeField] private float offsetFlyingTime = 0.1f;
 
     Sequence movement;
+    Sequence offsetMovement;
 
     enum FlyType
     {
@@ -52,7 +53,8 @@ public class Monster : MonoBehaviour
         var time = dis / speed;
         if (offsetFlying)
         {
-            DOTween.Sequence().Append(transform.DOBlendableLocalMoveBy(new Vector3(0, offsetFlyingY), offsetFlyingTime).SetEase(offsetEase)).Append(transform.DOBlendableLocalMoveBy(new Vector3(0, -offsetFlyingY), offsetFlyingTime).SetEase(offsetEase)).SetLoops(-1);
+            offsetMovement.Kill();
+            offsetMovement = DOTween.Sequence().Append(transform.DOBlendableLocalMoveBy(new Vector3(0, offsetFlyingY), offsetFlyingTime).SetEase(offsetEase)).Append(transform.DOBlendableLocalMoveBy(new Vector3(0, -offsetFlyingY), offsetFlyingTime).SetEase(offsetEase)).SetLoops(-1);
         }
 
         switch (flyType)

@@ -154,6 +154,8 @@ public class PlayerController : MonoBehaviour {
                 yield break;
             }
             
+            // Set before the crouch so a reverse swipe during it cannot start a second Jump.
+            isMoving = true;
             movement = DOTween.Sequence()
             .Append(transform.DOBlendableScaleBy(new Vector3(0, -0.2f, 0), JumpTime / 5).SetEase(Ease.OutSine))
             .AppendCallback(() => {
@@ -264,6 +266,7 @@ public class PlayerController : MonoBehaviour {
         StopAllCoroutines();
         transform.DOKill();
         movement.Kill();
+        transform.localScale = Vector3.one;
         transform.position = position;
         
         StartCoroutine("Jump");
@@ -276,6 +279,7 @@ public class PlayerController : MonoBehaviour {
         StopAllCoroutines();
         transform.DOKill();
         movement.Kill();
+        transform.localScale = Vector3.one;
         isMoving = false;
         currentDirection = Side.None;
     }

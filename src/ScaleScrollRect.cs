@@ -46,8 +46,8 @@ public class ScaleScrollRect : MonoBehaviour {
 	
 	public List<Vector2> GetPositions(Transform tform) {
 		List<Vector2> vec = new List<Vector2>();
-		// Positions are collected last child first, so positions[i] belongs to child count-1-i,
-		// while GetChild(i) runs forward.
+		// Positions are collected last child first: in a row laid out about the content's centre,
+		// child count-1-i sits where the content must move to centre child i.
 		for (int i = tform.childCount - 1; i>=0; i--) {
 			vec.Add(tform.GetChild(i).localPosition);
 		}

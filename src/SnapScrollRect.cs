@@ -12,10 +12,9 @@ public class SnapScrollRect : MonoBehaviour, IBeginDragHandler, IEndDragHandler 
 	
 	public bool Horizontal = true;
 	/// <summary>
-	/// Passed to SmoothDamp as the smooth time; the range attribute limits the inspector to 0..1
-	/// while the default is 5.
+	/// Passed to SmoothDamp as the smooth time.
 	/// </summary>
-	[Range(0, 1)]public float DecelerationRate= 5;
+	[Range(0, 1)]public float DecelerationRate= 0.2f;
 	
 	/// <summary>
 	/// Snapping waits until scroll speed drops below this; it also caps the SmoothDamp speed.
@@ -29,6 +28,7 @@ public class SnapScrollRect : MonoBehaviour, IBeginDragHandler, IEndDragHandler 
 	int elementsCount;
 	
 	int nearestElement;
+	Vector2 vel;
 	
 	// Use this for initialization
 	void Start () {
@@ -44,8 +44,9 @@ public class SnapScrollRect : MonoBehaviour, IBeginDragHandler, IEndDragHandler 
 	void Update () {
 		elementsCount = container.childCount;
 		positions = GetPositions(container);
+		// With no children there is nothing to report or snap to.
+		if (elementsCount == 0) return;
 		
-		// With no children GetNearestElement returns 0 and GetChild(0) throws.
 		nearestElement = GetNearestElement();
 		
 		if (nearestElement != lastElement) {
@@ -65,9 +66,6 @@ public class SnapScrollRect : MonoBehaviour, IBeginDragHandler, IEndDragHandler 
 			
 			if (Mathf.Abs(velocity) < FastSwipeThreshold) {
 				Vector2 pos = positions[nearestElement];
-				// Velocity is reset every frame, so SmoothDamp keeps no momentum between frames.
-				Vector2 vel = Vector2.zero;
-				
 				container.anchoredPosition = Vector2.SmoothDamp(container.anchoredPosition, pos,ref vel, DecelerationRate, FastSwipeThreshold, Time.deltaTime);
 				
 				// Within half a unit, the content jumps to the target and snapping stops.
@@ -99,11 +97,10 @@ public class SnapScrollRect : MonoBehaviour, IBeginDragHandler, IEndDragHandler 
 	}
 	
 	public void SetElement(int index){
-		// Clamps out-of-range indexes; elementsCount is only set in Update, so before the first
-		// Update this clamps to -1.
-		index = Mathf.Clamp(index, 0, elementsCount - 1);
+		// Clamps out-of-range indexes; with no elements there is nothing to snap to.
+		index = Mathf.Clamp(index, 0, positions.Count - 1);
 		
-		container.anchoredPosition = positions[index];
+		if (index >= 0) container.anchoredPosition = positions[index];
 	}
 	
 	
@@ -114,6 +111,7 @@ public class SnapScrollRect : MonoBehaviour, IBeginDragHandler, IEndDragHandler 
 	
 	public void OnEndDrag(PointerEventData eventData) {
 		lerp = true;
+		vel = Vector2.zero;
 	}
 	
 	

@@ -18,6 +18,7 @@ public class UpDownWall : MonoBehaviour
     [SerializeField] private float disabledY = -0.3f;
     [SerializeField] private UnityEvent onEnabled;
     [SerializeField] private UnityEvent onDisabled;
+    private Sequence cycle;
 
     void Start()
     {
@@ -27,7 +28,7 @@ public class UpDownWall : MonoBehaviour
         wall.localPosition = local;
         // With enableOnStart false the wall stays down until something calls it.
         if (enableOnStart)
-            DOTween.Sequence().AppendInterval(firstDelay).AppendCallback(Do);
+            cycle = DOTween.Sequence().AppendInterval(firstDelay).AppendCallback(Do);
     }
 
     void Do()
@@ -35,12 +36,18 @@ public class UpDownWall : MonoBehaviour
         // One cycle: wait disabledTime, fire onEnabled, rise over showTime, hold enabledTime,
         // lower over hideTime, fire onDisabled, forever. Defaults give 1.5 + 0.1 + 1 + 0.2 = 2.8
         // s.
-        DOTween.Sequence().AppendInterval(disabledTime).AppendCallback(onEnabled.Invoke).Append(wall.DOLocalMoveY(enabledY, showTime).SetEase(showEase)).AppendInterval(enabledTime).Append(wall.DOLocalMoveY(disabledY, hideTime).SetEase(hideEase)).AppendCallback(onDisabled.Invoke).SetLoops(-1);
+        cycle = DOTween.Sequence().AppendInterval(disabledTime).AppendCallback(onEnabled.Invoke).Append(wall.DOLocalMoveY(enabledY, showTime).SetEase(showEase)).AppendInterval(enabledTime).Append(wall.DOLocalMoveY(disabledY, hideTime).SetEase(hideEase)).AppendCallback(onDisabled.Invoke).SetLoops(-1);
     }
 
     public void DoUp()
     {
         // A single rise with no loop; the wall stays up afterwards.
         DOTween.Sequence().AppendInterval(disabledTime).AppendCallback(onEnabled.Invoke).Append(wall.DOLocalMoveY(enabledY, showTime).SetEase(showEase));
+    }
+
+    void OnDestroy()
+    {
+        // The endless cycle is not tied to the wall, so it is killed with it.
+        cycle.Kill();
     }
 }

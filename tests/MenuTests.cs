@@ -117,6 +117,14 @@ public class ShopTests : World
         Assert.DoesNotContain("[ Select ]", Program.Screen());
         Program.Swipe("left");
         Assert.Contains("Ball\n[ Select ]", Program.Screen());
+        var snap = Find<SnapScrollRect>();
+        var content = (RectTransform)Find<Layout>().transform;
+        var at = content.anchoredPosition;
+        snap.OnBeginDrag(null);
+        content.anchoredPosition += new Vector2(0.4f * Layout.Spacing, 0);
+        snap.OnEndDrag(null);
+        Program.Wait(2f);
+        Assert.True((content.anchoredPosition - at).magnitude < 0.5f);
         Tap("Select");
         Assert.Equal(1, SaveUtils.Load<Data>("data.bin", null).currentSkinId);
         Assert.DoesNotContain("[ Select ]", Program.Screen());
@@ -192,6 +200,8 @@ public class ChestTests : LevelWorld
     public void ALostLotteryStaysOpenAndTryAgainSpinsAfterTheAd()
     {
         PlayLottery(0);
+        Tap("Retry");
+        PlayLottery(0);
         Program.Wait(9f);
         var loto = DialogSingleton<LotoDialog>.Instance;
         Assert.True(((Animation)loto.Get("animation")).IsPlaying("LotoDialog Lose"));
@@ -212,6 +222,7 @@ public class ChestTests : LevelWorld
         Assert.Contains("Frog\n[ Continue ]", Program.Screen());
         Tap("Continue");
         GameManager.Instance.OpenSkin(1);
+        Assert.Null(GameManager.Instance.OpenRandomSkin());
         Data.chests.Clear();
         Play(2);
         Assert.Null(Find<Chest>());

@@ -75,6 +75,7 @@ public class PieceTests : LevelWorld
         Play(1);
         Swipe("right", "left", "up");
         Assert.Equal(At(5, 5), Position);
+        Assert.Equal(Vector3.one, Player.transform.localScale);
         Swipe("down");
         Assert.Equal(At(1, 3), Position);
     }
@@ -213,6 +214,9 @@ public class PieceTests : LevelWorld
         Check(true, 90);
         door.OpenBackward(true);
         Check(false, 0);
+        door.OpenForward(false);
+        door.OpenBackward(false);
+        Check(true, 90);
         door.Close();
         Check(false, 0);
     }
