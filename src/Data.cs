@@ -14,7 +14,7 @@ public class Data
     public float sounds = 0.75f;
     public float music = 0.5f;
 
-    public PreLevelData FilePreLevelDataById(int preLevelId)
+    public PreLevelData FindPreLevelDataById(int preLevelId)
     {
         foreach (PreLevelData preLevelData in preLevels)
         {
@@ -29,7 +29,7 @@ public class Data
 
     public LevelData FindLevelDataById(int preLevelId, int levelId)
     {
-        PreLevelData preLevelData = FilePreLevelDataById(preLevelId);
+        PreLevelData preLevelData = FindPreLevelDataById(preLevelId);
 
         if(preLevelData == null)
         {

@@ -32,7 +32,7 @@ public class GameManager : ISSingleton<GameManager>
 
    public void OpenNextLevel()
     {
-        PreLevelViewData preLevelViewData = FilePreLevelViewDataById(currentPreLevelId);
+        PreLevelViewData preLevelViewData = FindPreLevelViewDataById(currentPreLevelId);
 
         int levelIdNew = 0;
         for (int i = 0; i < preLevelViewData.levels.Length; i++)
@@ -53,9 +53,9 @@ public class GameManager : ISSingleton<GameManager>
 
     public LevelViewData GetNextLevelScene()
     {
-        PreLevelViewData preLevelViewData = FilePreLevelViewDataById(currentPreLevelId);
+        PreLevelViewData preLevelViewData = FindPreLevelViewDataById(currentPreLevelId);
 
-        LevelViewData levelIdNew = null;
+        LevelViewData nextLevel = null;
         for (int i = 0; i < preLevelViewData.levels.Length; i++)
         {
             if (currentLevelId == preLevelViewData.levels[i].id)
@@ -65,11 +65,11 @@ public class GameManager : ISSingleton<GameManager>
                     return null;
                 }
 
-                levelIdNew = preLevelViewData.levels[i + 1];
+                nextLevel = preLevelViewData.levels[i + 1];
             }
         }
 
-        return levelIdNew;
+        return nextLevel;
     }
 
     public void OpenLevel(int preLevelId, int levelId)
@@ -80,7 +80,7 @@ public class GameManager : ISSingleton<GameManager>
         if (levelData != null) return;
 
         print("Уровень уникален. Открываю!");
-        PreLevelData preLevelData = GameManager.Instance.data.FilePreLevelDataById(preLevelId);
+        PreLevelData preLevelData = GameManager.Instance.data.FindPreLevelDataById(preLevelId);
         levelData = new LevelData()
         {
             id = levelId,
@@ -93,7 +93,7 @@ public class GameManager : ISSingleton<GameManager>
 
     public bool OpenPreLevel(int preLevelId)
     {
-        PreLevelViewData preLevelViewData = FilePreLevelViewDataById(preLevelId);
+        PreLevelViewData preLevelViewData = FindPreLevelViewDataById(preLevelId);
 
         if(GameManager.Instance.data.coins <= preLevelViewData.price)
         {
@@ -140,7 +140,7 @@ public class GameManager : ISSingleton<GameManager>
         return old;
     }
 
-    public PreLevelViewData FilePreLevelViewDataById(int preLevelId)
+    public PreLevelViewData FindPreLevelViewDataById(int preLevelId)
     {
         foreach (PreLevelViewData preLevelData in GameManager.Instance.preLevels)
         {
@@ -155,7 +155,7 @@ public class GameManager : ISSingleton<GameManager>
 
     public LevelViewData FindLevelViewDataById(int preLevelId, int levelId)
     {
-        PreLevelViewData preLevelData = FilePreLevelViewDataById(preLevelId);
+        PreLevelViewData preLevelData = FindPreLevelViewDataById(preLevelId);
 
         if (preLevelData == null)
         {

@@ -180,7 +180,7 @@ public class Generator : MonoBehaviour
             for (int j = 0; j < steps; j++)
             {
                 var avalibleSides = MapUtils.GetAvalibleSides(currentCell.x, currentCell.y, map, lastSide);
-                var avalibleSides2 = new List<Side>(avalibleSides);
+                var remainingSides = new List<Side>(avalibleSides);
 
                 Cell[] cells = null;
                 Side sideAvalible = Side.None;
@@ -188,12 +188,12 @@ public class Generator : MonoBehaviour
                 // has been found empty.
                 while (true)
                 {
-                    if (avalibleSides2.Count == 0) break;
+                    if (remainingSides.Count == 0) break;
                     sideAvalible = avalibleSides[Random.Range(0, avalibleSides.Length)];
                     cells = MapUtils.GetAvalibleCellsOnSide(currentCell.x, currentCell.y, map, sideAvalible, true);
                     if (cells.Length == 0)
                     {
-                        avalibleSides2.Remove(sideAvalible);
+                        remainingSides.Remove(sideAvalible);
                         continue;
                     }
                     break;

@@ -21,7 +21,7 @@ public class LevelsHelper : MonoBehaviour
     void Start()
     {
 
-        PreLevelViewData preLevelViewData = GameManager.Instance.FilePreLevelViewDataById(GameManager.Instance.currentPreLevelId);
+        PreLevelViewData preLevelViewData = GameManager.Instance.FindPreLevelViewDataById(GameManager.Instance.currentPreLevelId);
 
         GameObject levelContentObj = null;
 

@@ -30,7 +30,7 @@ public class ShopHelper : MonoBehaviour
     private MyIAPManager iapManager;
 
     private GameObject objectLast;
-    private int lastId;
+    private int lastIndex;
 
     public int videoReward = 30;
     public int chestPrice = 100;
@@ -106,7 +106,7 @@ public class ShopHelper : MonoBehaviour
         skinPreview.Select();
         UpdateUI(skinPreview);
 
-        lastId = index;
+        lastIndex = index;
         objectLast = obj;
     }
 
@@ -137,7 +137,7 @@ public class ShopHelper : MonoBehaviour
 
     public void OnSkinSelect()
     {
-        SkinViewData skinViewData = GameManager.Instance.GetSkinViewDataByPosition(lastId);
+        SkinViewData skinViewData = GameManager.Instance.GetSkinViewDataByPosition(lastIndex);
 
         GameManager.Instance.data.currentSkinId = skinViewData.id;
         GameManager.Instance.Save();
@@ -165,7 +165,7 @@ public class ShopHelper : MonoBehaviour
 
     public void BuySkin()
     {
-        SkinViewData skinViewData = GameManager.Instance.GetSkinViewDataByPosition(lastId);
+        SkinViewData skinViewData = GameManager.Instance.GetSkinViewDataByPosition(lastIndex);
         
         iapManager.BuyProduct(skinViewData.parchaseId);
     }

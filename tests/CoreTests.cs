@@ -104,7 +104,7 @@ public class GameManagerTests : World
     {
         Manager.OpenLevel(0, 1);
         Manager.OpenLevel(0, 1);
-        Assert.Equal(new[] { 0, 1 }, Manager.data.FilePreLevelDataById(0).levels.Select(l => l.id));
+        Assert.Equal(new[] { 0, 1 }, Manager.data.FindPreLevelDataById(0).levels.Select(l => l.id));
     }
 
     [Fact]
@@ -113,7 +113,7 @@ public class GameManagerTests : World
         Manager.preLevels = Manager.preLevels.Append(new PreLevelViewData { id = 1, price = 100, levels = new[] { new LevelViewData { id = 0 } } }).ToArray();
         Manager.data.coins = 100;
         Assert.False(Manager.OpenPreLevel(1));
-        Assert.Null(Manager.data.FilePreLevelDataById(1));
+        Assert.Null(Manager.data.FindPreLevelDataById(1));
         Manager.data.coins = 150;
         Assert.True(Manager.OpenPreLevel(1));
         Assert.Equal(50, Manager.data.coins);
@@ -137,7 +137,7 @@ public class GameManagerTests : World
         Manager.currentLevelId = 2;
         Manager.OpenLevel(0, 2);
         Manager.OpenNextLevel();
-        Assert.Equal(new[] { 0, 1, 2 }, Manager.data.FilePreLevelDataById(0).levels.Select(l => l.id));
+        Assert.Equal(new[] { 0, 1, 2 }, Manager.data.FindPreLevelDataById(0).levels.Select(l => l.id));
         Assert.Null(Manager.GetNextLevelScene());
     }
 
