@@ -15,7 +15,7 @@ public class Callbacks : MonoBehaviour
     {
         // Restart raises the "OnPlayerDied" message instead of reloading; its listeners do the
         // work.
-        Messenger.Invoke("OnPlayerDied");
+        Messenger.Invoke(Events.OnPlayerDied);
     }
     
     public void Exit()

@@ -31,7 +31,7 @@ public class CoinUpdater : MonoBehaviour {
         coinText.text = string.Empty + value;
     }
     
-    [Messenger.Handler("OnUIUpdated")]
+    [Messenger.Handler(Events.OnUIUpdated)]
     public void OnCoinValueChanged() {
         // Each update tweens from the shown value to the current coins over 0.5s. The text
         // truncates, e.g. 12.7 shows as "12".

@@ -23,8 +23,7 @@ public class CompleteDialog : DialogSingleton<CompleteDialog>
     public void Show(int delta, int diamonds, int coins, int level)
     {
         Show();
-        // A current level id of -3 marks the tutorial.
-        if (GameManager.Instance.currentLevelId == -3)
+        if (GameManager.Instance.currentLevelId == GameManager.TUTORIAL_ID)
         {
             levelText.text = "Tutorial";
         }
@@ -69,7 +68,7 @@ public class CompleteDialog : DialogSingleton<CompleteDialog>
     {
         HideImmediately();
         // The tutorial always returns to the level list rather than a next level.
-        if (GameManager.Instance.currentLevelId == -3)
+        if (GameManager.Instance.currentLevelId == GameManager.TUTORIAL_ID)
         {
             SceneManager.LoadScene("Levels");
             return;

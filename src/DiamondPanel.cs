@@ -16,7 +16,7 @@ public class DiamondPanel : MonoBehaviour
         Messenger.RegisterAll(this);
     }
 
-    [Messenger.Handler("OnDiamondCollected", false)]
+    [Messenger.Handler(Events.OnDiamondCollected, false)]
     private void OnDiamondCollected(Transform diamond)
     {
         diamondCount++;

@@ -11,7 +11,7 @@ public class EggTrigger : MonoBehaviour
         // another entry from reporting the same egg twice.
         GetComponent<Collider>().enabled = false;
 
-        MyAnalytics.CustomEvent("Progress/EggFound", new Dictionary<string, object> { { "eggid", eggId } });
+        MyAnalytics.CustomEvent(MyAnalytics.ProgressEggFound, new Dictionary<string, object> { { "eggid", eggId } });
 
         Destroy(gameObject);
     }

@@ -25,20 +25,20 @@ public class GameHelper : MonoBehaviour
         splashSpace.FadeOut();
     }
 
-    [Messenger.Handler("OnPlayerDied")]
+    [Messenger.Handler(Events.OnPlayerDied)]
     public void OnPlayerDied()
     {
         StartCoroutine("Restart");
     }
 
-    [Messenger.Handler("OnGameEnded")]
+    [Messenger.Handler(Events.OnGameEnded)]
     public void OnGameEnded()
     {
         int collectedDiamondsOld = GameManager.Instance.UpdateLevel(GameManager.Instance.currentPreLevelId, GameManager.Instance.currentLevelId, collectedDiamonds);
 
         int difference = collectedDiamonds - collectedDiamondsOld;
 
-        MyAnalytics.CustomEvent("Progress/LevelCompleted",new Dictionary<string,object> {
+        MyAnalytics.CustomEvent(MyAnalytics.ProgressLevelCompleted,new Dictionary<string,object> {
                 { "level_id", GameManager.Instance.currentLevelId },
             { "diamonds", collectedDiamonds }
             });
@@ -56,12 +56,12 @@ public class GameHelper : MonoBehaviour
         GameManager.Instance.Save();
     }
 
-    [Messenger.Handler("OnDiamondCollected")]
+    [Messenger.Handler(Events.OnDiamondCollected)]
     public void OnDiamondCollected(Transform diamond)
     {
         collectedDiamonds++;
     }
-    [Messenger.Handler("OnCoinCollected")]
+    [Messenger.Handler(Events.OnCoinCollected)]
     public void OnCoinCollected()
     {
         collectedCoins++;

@@ -14,7 +14,7 @@ public class MyAnalytics
     /// <summary>
     /// Analytics records the string, not the constant name; changing it starts a separate event.
     /// </summary>
-    public const string ProgressEggCompleted = "Progress/EggFound";
+    public const string ProgressEggFound = "Progress/EggFound";
 
     /// <summary>
     /// Thin wrappers over Analytics.CustomEvent, with or without parameters.

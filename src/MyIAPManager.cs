@@ -114,9 +114,9 @@ public class MyIAPManager : MonoBehaviour, IStoreListener
 
                 Debug.Log("OnProcessPurchase Completed: " + args.purchasedProduct.definition.id);
 
-                Messenger.Invoke("OnUIUpdated");
+                Messenger.Invoke(Events.OnUIUpdated);
 
-                MyAnalytics.CustomEvent("Purchases/SkinCompleted",new Dictionary<string,object> { { "skin_id", skins[i].id } });
+                MyAnalytics.CustomEvent(MyAnalytics.PurchasesSkinCompleted,new Dictionary<string,object> { { "skin_id", skins[i].id } });
                 
                 return PurchaseProcessingResult.Complete;
 

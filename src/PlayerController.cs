@@ -51,7 +51,7 @@ public class PlayerController : MonoBehaviour {
 
     }
     
-    [Messenger.Handler("OnPlayerMoved")]
+    [Messenger.Handler(Events.OnPlayerMoved)]
     public void Move(Side side) {
         if(isDead) return;
             
@@ -198,7 +198,7 @@ public class PlayerController : MonoBehaviour {
                 
                     // OnPlayerDied fires when the crouch ends, before the drop of 8 units over
                     // 0.35s. Fall runs after that.
-                    Messenger.Invoke("OnPlayerDied");
+                    Messenger.Invoke(Events.OnPlayerDied);
                 })
                 .Append(transform.DOJump(destination , JumpHight, 1, JumpTime))
                 .Append(transform.DOBlendableLocalMoveBy(new Vector3(0, -8, 0), 0.35f))
@@ -206,12 +206,12 @@ public class PlayerController : MonoBehaviour {
         }
     }
     
-    [Messenger.Handler("OnGameEnded")]
+    [Messenger.Handler(Events.OnGameEnded)]
     public void OnGameEnded() {
         Lock();
     }
     
-    [Messenger.Handler("OnEnemyCollided")]
+    [Messenger.Handler(Events.OnEnemyCollided)]
     public void OnEnemyCollided() {
         if(isDead) return;
                 
@@ -226,7 +226,7 @@ public class PlayerController : MonoBehaviour {
         isDead = true;
         Lock();
         GetComponent<Collider>().enabled = false;
-        Messenger.Invoke("OnPlayerDied");
+        Messenger.Invoke(Events.OnPlayerDied);
         transform.DOScale(Vector3.zero, 0.25f);
         playerSounds.Die();
         dieParticle.Play();

@@ -53,10 +53,10 @@ public class ShopHelper : MonoBehaviour
         videoRewardText.text = "" + videoReward;
         chestPriceText.text = "" + chestPrice;
 
-        Messenger.Invoke("OnUIUpdated");
+        Messenger.Invoke(Events.OnUIUpdated);
     }
 
-    [Messenger.Handler("OnUIUpdated")]
+    [Messenger.Handler(Events.OnUIUpdated)]
     void OnUIUpdated()
     {
         StartCoroutine("DelayedUpdateUI");
@@ -179,8 +179,8 @@ public class ShopHelper : MonoBehaviour
                 GameManager.Instance.Save();
                 UpdateUI(objectLast.GetComponentInChildren<SkinPreview>());
 
-                MyAnalytics.CustomEvent("Advertisement/RewardedCompleted");
-                Messenger.Invoke("OnUIUpdated");
+                MyAnalytics.CustomEvent(MyAnalytics.AdvertisementRewardedCompleted);
+                Messenger.Invoke(Events.OnUIUpdated);
                 break;
             case ShowResult.Skipped:
                 Debug.Log("Ad Skipped");
@@ -203,7 +203,7 @@ public class ShopHelper : MonoBehaviour
 
             DialogSingleton<ChestDialog>.Instance.Show(skinViewData, true);
 
-            Messenger.Invoke("OnUIUpdated");
+            Messenger.Invoke(Events.OnUIUpdated);
         }
     }
 }

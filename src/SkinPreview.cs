@@ -34,7 +34,7 @@ public class SkinPreview : MonoBehaviour
         OnUIUpdated();
     }
     
-    [Messenger.Handler("OnUIUpdated")]
+    [Messenger.Handler(Events.OnUIUpdated)]
      void OnUIUpdated() {
         // Updates arriving before Init are ignored.
         if(skinViewData == null) {

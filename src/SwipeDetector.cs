@@ -54,15 +54,15 @@ public class SwipeDetector : MonoBehaviour, IDragHandler, IBeginDragHandler {
         // The dominant axis decides; an exact diagonal tie counts as vertical.
         if (Mathf.Abs(currentSwipe.x) > Mathf.Abs(currentSwipe.y)) {
             if (currentSwipe.x > 0) {
-                Messenger.Invoke("OnPlayerMoved", Side.Right);
+                Messenger.Invoke(Events.OnPlayerMoved, Side.Right);
             } else {
-                Messenger.Invoke("OnPlayerMoved", Side.Left);
+                Messenger.Invoke(Events.OnPlayerMoved, Side.Left);
             }
         } else {
             if (currentSwipe.y > 0) {
-                Messenger.Invoke("OnPlayerMoved", Side.Up);
+                Messenger.Invoke(Events.OnPlayerMoved, Side.Up);
             } else {
-                Messenger.Invoke("OnPlayerMoved", Side.Down);
+                Messenger.Invoke(Events.OnPlayerMoved, Side.Down);
             }
         }
     }

@@ -17,7 +17,7 @@ public class TutorialAnalytics : MonoBehaviour
     void OnTriggerEnter(Collider other)
     {
         GetComponent<Collider>().enabled = false;
-        MyAnalytics.CustomEvent("Progress/TutorialStepCompleted", new Dictionary<string, object>() {
+        MyAnalytics.CustomEvent(MyAnalytics.ProgressTutorialStepCompleted, new Dictionary<string, object>() {
             { "step_id", stepId }
         });
         Destroy(gameObject);

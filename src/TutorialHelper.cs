@@ -25,8 +25,7 @@ public class TutorialHelper : MonoBehaviour
     void Awake()
     {
         Messenger.RegisterAll(this);
-        // The tutorial runs under level id -3.
-        ISSingleton<GameManager>.Instance.currentLevelId = -3;
+        ISSingleton<GameManager>.Instance.currentLevelId = GameManager.TUTORIAL_ID;
     }
 
     void Start()
@@ -57,7 +56,7 @@ public class TutorialHelper : MonoBehaviour
         );
     }
 
-    [Messenger.Handler("OnGameEnded", false)]
+    [Messenger.Handler(Events.OnGameEnded, false)]
     public void OnGameEnded()
     {
         // Both diamond arguments to CompleteDialog receive the same count.
@@ -73,7 +72,7 @@ public class TutorialHelper : MonoBehaviour
         ISSingleton<GameManager>.Instance.Save();
     }
 
-    [Messenger.Handler("OnPlayerDied", false)]
+    [Messenger.Handler(Events.OnPlayerDied, false)]
     public void OnPlayerDied()
     {
         StartCoroutine("Restart");
@@ -103,7 +102,7 @@ public class TutorialHelper : MonoBehaviour
         spawn = spawns[position];
     }
 
-    [Messenger.Handler("OnDiamondCollected", false)]
+    [Messenger.Handler(Events.OnDiamondCollected, false)]
     public void OnDiamondCollected(Transform diamond)
     {
         collectedDiamonds++;
