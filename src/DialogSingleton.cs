@@ -32,7 +32,7 @@ public class DialogSingleton <T> : MonoBehaviour where T : MonoBehaviour
             {
                 if (_instance == null)
                 {
-                    _instance = (T) FindObjectOfType(typeof(T));                 
+                    _instance = FindObjectOfType<T>();
                     // With duplicates it logs and returns the first one found, without loading a
                     // prefab.
                     if ( FindObjectsOfType(typeof(T)).Length > 1 )
@@ -49,7 +49,7 @@ public class DialogSingleton <T> : MonoBehaviour where T : MonoBehaviour
                         
                         singleton = Resources.Load("Dialogs/"+typeof(T), typeof(GameObject)) as GameObject;
                         if (singleton != null) {
-                            dialog = Instantiate(singleton) as GameObject;
+                            dialog = Instantiate(singleton);
                             _instance = dialog.GetComponent<T>();
                         } else {
                             Debug.LogError("Singleton prefab not found in resource folder!");
@@ -61,7 +61,7 @@ public class DialogSingleton <T> : MonoBehaviour where T : MonoBehaviour
                         dialog.name = "[D: " + typeof(T) + "]";                   
                     } else {
                         Debug.Log("[Singleton] Using instance already created: " +
-                                  _instance.gameObject.name ); ;
+                                  _instance.gameObject.name );
                        
                     }
                 }

@@ -270,7 +270,7 @@ public class Generator : MonoBehaviour
         // removes it.
         root = new GameObject("GeneratorRoot").transform;
         root.SetParent(transform, false);
-        root.transform.localPosition = new Vector3(0, -3f, 0);
+        root.localPosition = new Vector3(0, -3f, 0);
 
         BuildMap();
 

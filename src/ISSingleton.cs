@@ -14,7 +14,7 @@ public abstract class ISSingleton<T> : MonoBehaviour where T : MonoBehaviour
         {
             if (_instance == null)
             {
-                _instance = (T) FindObjectOfType(typeof(T));                 
+                _instance = FindObjectOfType<T>();
                 // With duplicates it logs and returns the first one found.
                 if ( FindObjectsOfType(typeof(T)).Length > 1 )
                 {
@@ -30,7 +30,7 @@ public abstract class ISSingleton<T> : MonoBehaviour where T : MonoBehaviour
                     
                     singleton = Resources.Load(typeof(T).ToString(), typeof(GameObject)) as GameObject;
                     if (singleton != null) {
-                        go = Instantiate(singleton) as GameObject;
+                        go = Instantiate(singleton);
                         _instance = go.GetComponent<T>();
                     } else {
                         // No prefab: T is added to a bare GameObject, so its serialized fields

@@ -18,7 +18,7 @@ public class ScaleScrollRect : MonoBehaviour {
 	
 	void Start() {
 		container = GetComponent<ScrollRect>().content;
-		RectTransform rect = GetComponent<ScrollRect>().GetComponent<RectTransform>();
+		RectTransform rect = GetComponent<RectTransform>();
 		
 		_defaultDistance = rect.rect.width;
 	}
@@ -37,9 +37,9 @@ public class ScaleScrollRect : MonoBehaviour {
 			
 			// Beyond the range, children fall back to the curve's first key value.
 			if (diff.magnitude < _defaultDistance * DistanceForScale) {
-				container.GetChild(i).GetComponent<Transform>().localScale = new Vector3(scale, scale, scale);
+				container.GetChild(i).localScale = new Vector3(scale, scale, scale);
 			} else {
-				container.GetChild(i).GetComponent<Transform>().localScale = new Vector3(def, def, def);
+				container.GetChild(i).localScale = new Vector3(def, def, def);
 			}
 		}
 	}

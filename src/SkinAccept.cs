@@ -8,7 +8,7 @@ public class SkinAccept : MonoBehaviour
     /// </summary>
     private void Awake() {
         var skinViewData = GameManager.Instance.FindSkinViewDataById(GameManager.Instance.data.currentSkinId);
-        var clone = Instantiate(skinViewData.prefab) as GameObject;
+        var clone = Instantiate(skinViewData.prefab);
         
         var position = transform.localPosition ;
         position.y = 0;

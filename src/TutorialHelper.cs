@@ -59,15 +59,13 @@ public class TutorialHelper : MonoBehaviour
     [Messenger.Handler(Events.OnGameEnded, false)]
     public void OnGameEnded()
     {
-        // Both diamond arguments to CompleteDialog receive the same count.
-        var diamonds = collectedDiamonds;
         ISSingleton<GameManager>.Instance.data.tutorial = true;
 
-        DialogSingleton<CompleteDialog>.Instance.Show(diamonds, collectedDiamonds, 0, ISSingleton<GameManager>.Instance.currentLevelId);
+        DialogSingleton<CompleteDialog>.Instance.Show(collectedDiamonds, collectedDiamonds, 0, ISSingleton<GameManager>.Instance.currentLevelId);
 
-        if (diamonds > 0)
+        if (collectedDiamonds > 0)
         {
-            ISSingleton<GameManager>.Instance.data.coins += ISSingleton<GameManager>.Instance.coinsForDiamond * diamonds;
+            ISSingleton<GameManager>.Instance.data.coins += ISSingleton<GameManager>.Instance.coinsForDiamond * collectedDiamonds;
         }
         ISSingleton<GameManager>.Instance.Save();
     }

@@ -54,8 +54,7 @@ namespace UnityEngine
             if (go != null && go.transform.parent == null) go.keptOnLoad = true;
         }
 
-        public static Object FindObjectOfType(Type type) => FindObjectsOfType(type).FirstOrDefault();
-        public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
+        public static T FindObjectOfType<T>() where T : Object => (T)FindObjectsOfType(typeof(T)).FirstOrDefault();
         public static T[] FindObjectsOfType<T>() where T : Object => FindObjectsOfType(typeof(T)).Cast<T>().ToArray();
 
         /// <summary>Objects of active game objects in the loaded scenes, in creation order.</summary>
